@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.BeginningToFetchRecs.
+	/// </summary>
+	public delegate void BeginningToFetchRecs();
+}

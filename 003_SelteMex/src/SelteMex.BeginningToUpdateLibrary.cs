@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.BeginningToUpdateLibrary.
+	/// </summary>
+	public delegate void BeginningToUpdateLibrary();
+}

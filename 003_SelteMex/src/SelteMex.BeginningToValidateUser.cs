@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.BeginningToValidateUser.
+	/// </summary>
+	public delegate void BeginningToValidateUser();
+}

@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.ClientVersionAvailableChange.
+	/// </summary>
+	public delegate void ClientVersionAvailableChange();
+}

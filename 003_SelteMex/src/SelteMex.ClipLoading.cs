@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.ClipLoading.
+	/// </summary>
+	public delegate void ClipLoading();
+}

@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.ClipPlaying.
+	/// </summary>
+	public delegate void ClipPlaying();
+}

@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.ClipStopped.
+	/// </summary>
+	public delegate void ClipStopped();
+}

@@ -1,0 +1,8 @@
+using System;
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.ColumnDoubleClickEventHandler.
+	/// </summary>
+	public delegate void ColumnDoubleClickEventHandler(Object sender, ColumnEventArgs e);
+}

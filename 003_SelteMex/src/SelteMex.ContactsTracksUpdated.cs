@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.ContactsTracksUpdated.
+	/// </summary>
+	public delegate void ContactsTracksUpdated();
+}

@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.ContactsUpdated.
+	/// </summary>
+	public delegate void ContactsUpdated();
+}

@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.ControllerHasShutDown.
+	/// </summary>
+	public delegate void ControllerHasShutDown();
+}

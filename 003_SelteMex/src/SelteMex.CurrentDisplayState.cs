@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.CurrentDisplayState.
+	/// </summary>
+	public enum DisplayState { minimized, expanded };
+}

@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.CurrentTrackAllTagsUpdated.
+	/// </summary>
+	public delegate void CurrentTrackAllTagsUpdated();
+}

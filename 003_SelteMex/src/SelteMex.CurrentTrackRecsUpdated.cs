@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for CurrentTrackRecsUpdated.
+	/// </summary>
+	public delegate void CurrentTrackRecsUpdated();
+}

@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.FinishedPopulatingLibrary.
+	/// </summary>
+	public delegate void FinishedPopulatingLibrary();
+}

@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.InfluencesTracksUpdated.
+	/// </summary>
+	public delegate void InfluencesTracksUpdated();
+}

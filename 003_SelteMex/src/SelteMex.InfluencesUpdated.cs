@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.InfluencesUpdated.
+	/// </summary>
+	public delegate void InfluencesUpdated();
+}

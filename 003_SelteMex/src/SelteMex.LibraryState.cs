@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.LibraryState.
+	/// </summary>
+	public enum LibraryState { UNKNOWN, CREATED, PARTIAL, BUILT, CANCELLED, PARTIAL_REBUILD};
+}

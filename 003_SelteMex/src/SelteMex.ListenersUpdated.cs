@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.ListenersUpdated.
+	/// </summary>
+	public delegate void ListenersUpdated();
+}

@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.OnExit.
+	/// </summary>
+	public delegate void OnExit();
+}

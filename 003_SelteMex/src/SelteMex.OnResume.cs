@@ -1,0 +1,9 @@
+using WelriRia;
+
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.OnResume.
+	/// </summary>
+	public delegate void OnResume(MSPlayedTrack t);
+}

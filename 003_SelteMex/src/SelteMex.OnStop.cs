@@ -1,0 +1,9 @@
+using WelriRia;
+
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.OnStop.
+	/// </summary>
+	public delegate void OnStop(MSPlayedTrack t);
+}

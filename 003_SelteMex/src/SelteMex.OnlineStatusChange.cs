@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.OnlineStatusChange.
+	/// </summary>
+	public delegate void OnlineStatusChange();
+}

@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.PlayerAvailabilityChange.
+	/// </summary>
+	public delegate void PlayerAvailabilityChange();
+}

@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for PlayerResponse.
+	/// </summary>
+	public enum PlayerResponse { SUCCESS, PLAYERDISABLED, ERROR };
+}

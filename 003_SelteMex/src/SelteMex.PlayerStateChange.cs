@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.PlayerStateChange.
+	/// </summary>
+	public delegate void PlayerStateChange();
+}

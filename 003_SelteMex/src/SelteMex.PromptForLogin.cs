@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.PromptForLogin.
+	/// </summary>
+	public delegate void PromptForLogin();
+}

@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.ReachedServerChange.
+	/// </summary>
+	public delegate void ReachedServerChange();
+}

@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.ShutDownSelteMex.
+	/// </summary>
+	public delegate void ShutDownSelteMex();
+}

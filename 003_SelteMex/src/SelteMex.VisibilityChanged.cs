@@ -1,0 +1,7 @@
+namespace SelteMex
+{
+	/// <summary>
+	/// Summary description for SelteMex.VisibilityChanged.
+	/// </summary>
+	public delegate void VisibilityChanged();
+}

@@ -1,0 +1,11 @@
+using System.Data.SQLite;
+using WelriRia;
+
+namespace WelriRia
+{
+    public enum DataBaseStatus
+    {
+        NOTFOUND,
+        SUCCESS
+    }
+}
