@@ -366,9 +366,9 @@ namespace SelteMex
 						for (int i = 0; i<user.TrackHistory.Count; i++)
 							this.user.TrackHistory.Add(user.TrackHistory[i]);
 					
-						this.user.Type = MSUser.UserType.Contact;
+						this.user.Type = MSUser.UserType.CONTACT;
 						
-						((MSContact)this.user).ContactStatus = MSContact.Status.pending;
+						((MSContact)this.user).ContactStatus = MSContact.Status.PENDING;
 						((MSContact)this.user).RequestMessage = this.messageText.Text;
 						this.waitText.Visible=false;
 					}

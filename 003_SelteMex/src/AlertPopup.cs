@@ -217,7 +217,7 @@ namespace SelteMex
 			// the local status is changed before the controller is told.
 			if (myController!=null)
 			{
-				contact.ContactStatus = MSContact.Status.ACCEPTED;
+				contact.ContactStatus = MSContact.Status.APPROVED;
 				myController.AcceptContact(contact.MsId);
 			}
 			this.Hide();		
@@ -227,7 +227,7 @@ namespace SelteMex
 		{
 			if (myController!=null)
 			{
-				contact.ContactStatus = MSContact.Status.DENIED;
+				contact.ContactStatus = MSContact.Status.REJECTED;
 				myController.DenyContact(contact.MsId);
 			}
 

@@ -20,7 +20,7 @@ namespace SelteMex
 		/// <summary>
 		/// Stays Unknown unless a constructor taking a contact type sets it.
 		/// </summary>
-		private MSUser.UserType contactType = MSUser.UserType.Unknown;
+		private MSUser.UserType contactType = MSUser.UserType.UNKNOWN;
 
 		public long MSId
 		{

@@ -481,9 +481,9 @@ namespace SelteMex
 				{
 					user = addDialog.User;
 					if (addDialog.radAddAsInfluence.Checked)
-						user.Type = MSUser.UserType.Influence;
+						user.Type = MSUser.UserType.INFLUENCE;
 					else
-						user.Type = MSUser.UserType.Contact;
+						user.Type = MSUser.UserType.CONTACT;
 					
 					// A new user is appended; an existing influence being added as a contact is
 					// replaced in place. Other duplicates stay as shown, and the controller is
@@ -497,7 +497,7 @@ namespace SelteMex
 					else
 					{
 						MSUser oldUser = (MSUser) contacts[contactLocation];
-						if (user.Type == WelriRia.MSUser.UserType.Contact && oldUser.Type == WelriRia.MSUser.UserType.Influence)
+						if (user.Type == WelriRia.MSUser.UserType.CONTACT && oldUser.Type == WelriRia.MSUser.UserType.INFLUENCE)
 							contactsScrollingShrinkPanel.ShrinkPanel.UpdateContact(user, contactLocation);
 					}
 
@@ -521,9 +521,9 @@ namespace SelteMex
 
 		private void ShrinkPanel_ShrinkDeleteContactEvent(object sender, MSUser user)
 		{
-			if (user.Type == MSUser.UserType.Contact)
+			if (user.Type == MSUser.UserType.CONTACT)
 				myController.RemoveContact(user.MsId);
-			else if (user.Type == MSUser.UserType.Influence)
+			else if (user.Type == MSUser.UserType.INFLUENCE)
 				myController.RemoveInfluence(user.MsId);			
 		}
 
@@ -545,7 +545,7 @@ namespace SelteMex
 			for (int i = tempContactArray.Count -1; i > -1; --i) 
 			{
 				MSContact curContact = (MSContact) tempContactArray[i];
-				if (curContact.ContactStatus == MSContact.Status.Offline) 
+				if (curContact.ContactStatus == MSContact.Status.REMOVED) 
 				{
 					tempContactArray.RemoveAt(i);
 				}
@@ -565,7 +565,7 @@ namespace SelteMex
 			for (int i = groupNotYetInList.Count -1; i > -1; --i) 
 			{
 				MSUser curGroupMember = (MSUser) groupNotYetInList[i];
-				if (curGroupMember.Type == MSUser.UserType.Contact)
+				if (curGroupMember.Type == MSUser.UserType.CONTACT)
 					groupNotYetInList.RemoveAt(i);
 			}
 
@@ -688,7 +688,7 @@ namespace SelteMex
 			for (int i = groupNotYetInList.Count -1; i > -1; --i) 
 			{
 				MSUser curGroupMember = (MSUser) groupNotYetInList[i];
-				if (curGroupMember.Type == MSUser.UserType.Influence)
+				if (curGroupMember.Type == MSUser.UserType.INFLUENCE)
 					groupNotYetInList.RemoveAt(i);
 			}
 
@@ -699,7 +699,7 @@ namespace SelteMex
 				if (presenceOfGeneral > -1) 
 				{
 					MSUser temp = (MSUser) groupNotYetInList[presenceOfGeneral];
-					if (temp.Type == MSUser.UserType.Contact)
+					if (temp.Type == MSUser.UserType.CONTACT)
 						tempContactArray.RemoveAt(i);
 				}
 			}

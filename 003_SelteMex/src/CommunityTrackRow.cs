@@ -35,15 +35,15 @@ namespace SelteMex
 				return null;
 
 			// A user type not listed here gets no track.
-			if(contact.Type==MSUser.UserType.Contact)
+			if(contact.Type==MSUser.UserType.CONTACT)
 			{
 				return GetContactTrack();
 			}
-			else if(contact.Type==MSUser.UserType.Influences)
+			else if(contact.Type==MSUser.UserType.INFLUENCE)
 			{
 				return GetInfluencesTrack();
 			}
-			else if(contact.Type==MSUser.UserType.ListeningNow)
+			else if(contact.Type==MSUser.UserType.LISTENING)
 			{
 				return GetListenerTrack();
 			}

@@ -734,7 +734,7 @@ namespace SelteMex
 			// instead.
 			if(	contact.Type ==MSUser.UserType.CONTACT
 				||
-				contact.Type ==MSUser.UserType.SELF )
+				contact.Type ==MSUser.UserType.INFLUENCE )
 			{
 				this.clientPanel.ContextMenu=this.editContactsMenu;//avatarPic
 				this.nameLabel.ContextMenu=this.editContactsMenu;
@@ -761,7 +761,7 @@ namespace SelteMex
 				nameLabel.Cursor = Cursors.Hand;
 			}
 
-			if(contact.Type==MSUser.UserType.USER)
+			if(contact.Type==MSUser.UserType.LISTENING)
 			{
 				//addContactPic
 				this.addContactPic.Location=new Point(this.clientPanel.Width-addContactPic.Width-19,spaceOnTop);
@@ -796,7 +796,7 @@ namespace SelteMex
 						statusLabel.Visible=true;
 						CommunicationsPanel.Visible=false;
 					break;
-					case MSContact.Status.ACCEPTED:
+					case MSContact.Status.APPROVED:
 						chatPic.Tag= contactUser.MessengerId;
 						// The AIM tooltip includes the screen name. Other messenger types keep
 						// only the plain chat text in fullchat.
@@ -858,7 +858,7 @@ namespace SelteMex
 						CommunicationsPanel.Visible=false;
 					break;
 				}
-			}else if(contact.Type==MSUser.UserType.SELF)
+			}else if(contact.Type==MSUser.UserType.INFLUENCE)
 			{
 				this.statusLabel.Visible=false;
 				this.CommunicationsPanel.Visible=false;

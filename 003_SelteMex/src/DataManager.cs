@@ -330,13 +330,13 @@ namespace SelteMex
         {
             switch (lang)
             {
-                case SupportedLang.EN_US:
+                case SupportedLang.ENGLISH:
                     return new CultureInfo("en-US");
-                case SupportedLang.ES_ES:
+                case SupportedLang.SPANISH:
                     return new CultureInfo("es-ES");
-                case SupportedLang.DE_DE:
+                case SupportedLang.GERMAN:
                     return new CultureInfo("de-DE");
-                case SupportedLang.FR_FR:
+                case SupportedLang.FRENCH:
                     return new CultureInfo("fr-FR");
                 default:
                     return new CultureInfo("en-US");

@@ -172,7 +172,7 @@ namespace SelteMex
                                                                                   myDataMan.UserName,
                                                                                   myDataMan.Password,
                                                                                   out libraryId);
-                                        if (response == ResponseStatus.NO_ERROR)
+                                        if (response == ResponseStatus.SUCCESS)
                                         {
                                                 SelroTraImpl.SetLibraryId(db, libraryId);
                                         }
@@ -353,7 +353,7 @@ namespace SelteMex
                                                 myDataMan.UserName,
                                                 myDataMan.Password,
                                                 out libId);
-                        if (status != ResponseStatus.NO_ERROR)
+                        if (status != ResponseStatus.SUCCESS)
                         {
                                 libId = -1;
                         }
@@ -407,12 +407,12 @@ namespace SelteMex
                                                         myDataMan.UserName,
                                                         myDataMan.Password,
                                                         track);
-                                if (response == ResponseStatus.NO_ERROR)
+                                if (response == ResponseStatus.SUCCESS)
                                 {
                                         if (track is MSPlayedTrack)
                                         {
-                                                if (((MSPlayedTrack) track).Source == PlaySource.LOCAL_PLAY ||
-                                                                ((MSPlayedTrack) track).Source == PlaySource.LOCAL_USER_PLAY)
+                                                if (((MSPlayedTrack) track).Source == PlaySource.LIBRARY ||
+                                                                ((MSPlayedTrack) track).Source == PlaySource.PLAYLIST)
                                                 {
                                                         // Skipped during a build so that played tracks do
                                                         // not race with the build writing the same table.
@@ -432,7 +432,7 @@ namespace SelteMex
                                                                         libTrack.Valid = true;
                                                                         // The track is stored locally even when the server
                                                                         // add fails; OnServer records the outcome.
-                                                                        libTrack.OnServer = (response == ResponseStatus.NO_ERROR);
+                                                                        libTrack.OnServer = (response == ResponseStatus.SUCCESS);
                                                                         libTrack.Persist(db);
                                                                 }
                                                         }
@@ -527,7 +527,7 @@ namespace SelteMex
                                                 myDataMan.Password,
                                                 trackID,
                                                 out tags);
-                        if (response == ResponseStatus.NO_ERROR && tags != null)
+                        if (response == ResponseStatus.SUCCESS && tags != null)
                         {
                                 foreach (MSPersonalTag tag in tags)
                                 {

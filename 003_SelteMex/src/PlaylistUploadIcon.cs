@@ -75,7 +75,7 @@ namespace SelteMex
 		private void controller_CurrentTrackAllTagsUpdated()
 		{
 			// Tracks from any other source leave the icon in whatever state it already has.
-			if (myDataMan.CurrentTrack != null && myDataMan.CurrentTrack.Source == PlaySource.PLAYER)
+			if (myDataMan.CurrentTrack != null && myDataMan.CurrentTrack.Source == PlaySource.PLAYLIST)
 			{
 				// reenable button
 				Enabled = true;

@@ -191,15 +191,15 @@ namespace SelteMex
 				// An unlisted kind leaves the previous image and tooltip in place.
 				switch (value)
 				{
-					case MSRecTrack.RecKind.Item:
+					case MSRecTrack.RecKind.Regular:
 					   	Image = singleRec;
 						toolTip.SetToolTip (this, singleRecStr);
 						break;
-					case MSRecTrack.RecKind.List:
+					case MSRecTrack.RecKind.Historical:
 						Image = multiRec;
 						toolTip.SetToolTip (this, multiRecStr);
 						break;
-					case MSRecTrack.RecKind.Ad:
+					case MSRecTrack.RecKind.Sponsored:
 					   	Image = adRec;
 						toolTip.SetToolTip (this, adRecStr);
 						break;

@@ -47,7 +47,7 @@ namespace SelteMex
 
             // On any other response resultArrayList is left unset and the status stays
             // non-success.
-            if (response == ResponseStatus.SUCCESSFUL)
+            if (response == ResponseStatus.SUCCESS)
             {
                 trackService.LookupTracks(idArray, out myTracks);
                 resultArrayList = myTracks;
@@ -95,7 +95,7 @@ namespace SelteMex
                 myDataMan.ProductString, myDataMan.UserName, myDataMan.Password, myDataMan.LibId, 
                 numPlaylists, numTracks, out playlists);
 
-            if (response == ResponseStatus.SUCCESSFUL)
+            if (response == ResponseStatus.SUCCESS)
             {
                 // A successful call with a null list still counts as SUCCESS but leaves
                 // resultArrayList unset.
@@ -132,7 +132,7 @@ namespace SelteMex
             ResponseStatus response = BelleTramunication.GetTopCommunityTagsInLibrary(
                 myDataMan.ProductString, myDataMan.UserName, myDataMan.Password, myDataMan.LibId, numTags, out tags);
 
-            if (response == ResponseStatus.SUCCESSFUL)
+            if (response == ResponseStatus.SUCCESS)
             {
                 // The tags are copied field by field, so the result keeps only the name and
                 // strength of each tag.
@@ -172,7 +172,7 @@ namespace SelteMex
                     myDataMan.ProductString, myDataMan.UserName, myDataMan.Password, myDataMan.LibId,
                     tagName, maxTracks, out idArray);
 
-            if (response == ResponseStatus.SUCCESSFUL)
+            if (response == ResponseStatus.SUCCESS)
             {
                 trackService.LookupTracks(idArray, out myTracks);
                 resultArrayList = myTracks;

@@ -55,7 +55,7 @@ namespace SelteMex {
 
                             // Only a play the service accepts is deleted. A failed report keeps
                             // the row so it is sent again next time.
-                            if ((status == ResponseStatus.VALID_DATA) || (status == ResponseStatus.OK)) {
+                            if (status == ResponseStatus.SUCCESS) {
                                 track.Delete(db);
                             }
                         }

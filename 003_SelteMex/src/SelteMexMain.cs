@@ -907,7 +907,7 @@ namespace SelteMex
             this.contactMessageAlert.Hide();
 			for(int i=0; i<this.myDataMan.ContactList.Count; i++) {
 				MSContact c = (MSContact)this.myDataMan.ContactList[i];
-				if(c.ContactStatus == MSContact.Status.PENDING_IN) {
+				if(c.ContactStatus == MSContact.Status.REQUESTED) {
 					this.contactsWithMessages.Add(c);
 				}
 			}
@@ -965,7 +965,7 @@ namespace SelteMex
 			// While a recommendations playlist plays, Yes loads that playlist into a fresh builder
 			// and No opens the usual builder. Any open builder is closed first, so the loaded one
 			// replaces it.
-			if(myDataMan.CurrentTrack != null && myDataMan.CurrentTrack.Source == PlaySource.RECOMMENDATIONS) {
+			if(myDataMan.CurrentTrack != null && myDataMan.CurrentTrack.Source == PlaySource.PLAYLIST) {
 				string plName = myDataMan.CurrentTrack.Playlist;
 				string template = myDataMan.ResManager.GetString("Main_PlayListBuilder_Message_Text",myDataMan.CurrentCulture);
 				string msg = template.Replace("**NAME**","'"+plName+"'");
@@ -1330,7 +1330,7 @@ namespace SelteMex
 			// Export is only available while a recommendations track plays. States other than
 			// PLAYING and STOPPED leave the item as it is.
 			if(myDataMan.PlayerState == PlayingState.PLAYING) {
-				if(myDataMan.CurrentTrack.Source == PlaySource.RECOMMENDATIONS) {
+				if(myDataMan.CurrentTrack.Source == PlaySource.PLAYLIST) {
 					PlaylistExportMenuItem.Enabled = true;
 				}
 				else {

@@ -200,12 +200,12 @@ namespace SelteMex
 				}
 				else
 				{
-					language = SupportedLang.EN_US;
+					language = SupportedLang.ENGLISH;
 				}
 			}
 			catch (Exception)
 			{
-				language = SupportedLang.EN_US;
+				language = SupportedLang.ENGLISH;
 			}
 		}
 

@@ -209,7 +209,7 @@ namespace SelteMex
                     {
                         commandStatus = CommandStatus.SUCCESS;
                     }
-                    else if (response != ResponseStatus.SUCCESSFUL)
+                    else if (response != ResponseStatus.SUCCESS)
                     {
                         SetStatus(response);
                     }

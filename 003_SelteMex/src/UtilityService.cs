@@ -62,7 +62,7 @@ namespace SelteMex
 
 			// On any status other than RS_OK the previous URLs stay in place and the failure is
 			// not reported.
-			if (rs == BelleTra.ResponseStatus.RS_OK)
+			if (rs == BelleTra.ResponseStatus.SUCCESS)
 			{
 				myDataMan.URLs = mu;
 			}
@@ -111,7 +111,7 @@ namespace SelteMex
 			
 		    // resultString is only set on RS_OK; on failure it keeps whatever value the base class
 		    // gave it.
-		    if (status == ResponseStatus.RS_OK)
+		    if (status == ResponseStatus.SUCCESS)
 		    {
 		        resultString = newVersion;
 		    }
@@ -141,7 +141,7 @@ namespace SelteMex
 
 			// A user record with MsId -1 is not stored as a result even when the status is RS_OK,
 			// but the status is still passed on unchanged.
-			if (rs == ResponseStatus.RS_OK && mu != null && mu.MsId != -1)
+			if (rs == ResponseStatus.SUCCESS && mu != null && mu.MsId != -1)
 			{
 				resultUser = mu;
 			}

@@ -170,14 +170,14 @@ namespace SelteMex
         msPlayedTrack.Playlist = playlist.name;
         // Library detection is by name only; any other named list counts as a user playlist.
         if (playlist.name.Equals(this.libraryPlaylistName))
-          msPlayedTrack.Source = PlaySource.PLAYSOURCEMUSIC;
+          msPlayedTrack.Source = PlaySource.LIBRARY;
         else
-          msPlayedTrack.Source = PlaySource.PLAYSOURCEPLAYLIST;
+          msPlayedTrack.Source = PlaySource.PLAYLIST;
       }
       else
       {
         msPlayedTrack.Playlist = string.Empty;
-        msPlayedTrack.Source = PlaySource.PLAYSOURCEOTHER;
+        msPlayedTrack.Source = PlaySource.UNKNOWN;
       }
       return msPlayedTrack;
     }

@@ -358,19 +358,19 @@ namespace SelteMex
         // Order matters: shared-library tracks are radio even when their playlist name matches the
         // library or store name.
         if (t.Kind == ITTrackKind.ITTrackKindSharedLibrary)
-          msPlayedTrack.Source = PlaySource.PLAYSOURCERADIO;
+          msPlayedTrack.Source = PlaySource.SHAREDLIB;
         else if (t.Playlist.Name.Equals(this.iTunes.LibraryPlaylist.Name))
-          msPlayedTrack.Source = PlaySource.PLAYSOURCEMUSIC;
+          msPlayedTrack.Source = PlaySource.LIBRARY;
         else if (t.Playlist.Name.Equals(this.musicStoreName))
-          msPlayedTrack.Source = PlaySource.PLAYSOURCESTORE;
+          msPlayedTrack.Source = PlaySource.MUSICSTORE;
         else
-          msPlayedTrack.Source = PlaySource.PLAYSOURCEPLAYLIST;
+          msPlayedTrack.Source = PlaySource.PLAYLIST;
       }
       else
       {
         msPlayedTrack.Playlist = string.Empty;
         msPlayedTrack.Shuffle = false;
-        msPlayedTrack.Source = PlaySource.PLAYSOURCEOTHER;
+        msPlayedTrack.Source = PlaySource.UNKNOWN;
       }
       // Only file tracks expose Location; for other kinds File.Name keeps whatever MSPlayedTrack
       // sets by default.

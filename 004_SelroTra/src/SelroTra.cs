@@ -333,7 +333,7 @@ namespace SelroTra
 			// Start time for the operation
 			DateTime start = DateTime.Now; 
 
-			ResponseStatus resolveStatus = BelleTra.ResponseStatus.SERVER_ERROR_UNKNOWN;
+			ResponseStatus resolveStatus = BelleTra.ResponseStatus.ERROR;
 
 			resolveStatus = BelleTra.BelleTramunication.ResolveTracks(
 				this.appId, this.username, this.password, tracks);
@@ -341,7 +341,7 @@ namespace SelroTra
 			DateTime finish = DateTime.Now;
 
 			// Upon successful request...
-			if (resolveStatus == ResponseStatus.SERVER_SUCCESS)
+			if (resolveStatus == ResponseStatus.SUCCESS)
 			{
 				// Attempt to increase the block size if possible...
 				if (blockSize < MAX_TRACKS_TO_RESOLVE)
@@ -361,14 +361,13 @@ namespace SelroTra
 				return true;
 			}
 			// network unavailable, client error
-			else if (resolveStatus == ResponseStatus.CLIENT_ERROR_NETWORK ||
-				resolveStatus == ResponseStatus.CLIENT_ERROR_UNKNOWN ||
-				resolveStatus == ResponseStatus.SERVER_ERROR_NETWORK)
+			else if (resolveStatus == ResponseStatus.OFFLINE ||
+				resolveStatus == ResponseStatus.ERROR)
 			{
 				return false;
 			}
 			// Timeout... cut the block size in half recursively until either success or failure
-			else if (resolveStatus == ResponseStatus.CLIENT_ERROR_TIMEOUT 
+			else if (resolveStatus == ResponseStatus.TIMEOUT 
 				&& blockSize > MIN_TRACKS_TO_RESOLVE)
 			{
 				// Halving never goes below MIN_TRACKS_TO_RESOLVE, so 100 becomes 50, then 25, then
@@ -416,7 +415,7 @@ namespace SelroTra
 				// made up to MAX_TRIES times on top of the first attempt above; the warning is
 				// logged only from the second pass on.
 				int numTries = 0;
-				while (resolveStatus != ResponseStatus.SERVER_SUCCESS && numTries < SelroTraBuilder.MAX_TRIES)
+				while (resolveStatus != ResponseStatus.SUCCESS && numTries < SelroTraBuilder.MAX_TRIES)
 				{
 					if (numTries > 0)
 						MSLogger.warn("Problem resolving track block. Trying again.");
@@ -425,14 +424,14 @@ namespace SelroTra
 				}
 			}
 
-			return (resolveStatus == ResponseStatus.SERVER_SUCCESS);
+			return (resolveStatus == ResponseStatus.SUCCESS);
 		}
 
 		private ResponseStatus AddTracksToLibrary(ArrayList tracks)
 		{		
-			ResponseStatus addStatus = ResponseStatus.SERVER_ERROR_UNKNOWN;
+			ResponseStatus addStatus = ResponseStatus.ERROR;
 			int numTries = 0;
-			while (addStatus != ResponseStatus.SERVER_SUCCESS && numTries < MAX_TRIES)
+			while (addStatus != ResponseStatus.SUCCESS && numTries < MAX_TRIES)
 			{
 				if (numTries > 0)
 					MSLogger.warn("Problem synchronizing track block. Trying again.");
@@ -467,7 +466,7 @@ namespace SelroTra
 				}
 
 				ResponseStatus addStatus = AddTracksToLibrary(addChildren);
-				if (addStatus == ResponseStatus.SERVER_SUCCESS)
+				if (addStatus == ResponseStatus.SUCCESS)
 				{
 					foreach (MSTrack track in addChildren)
 						track.OnServer = true;
@@ -541,7 +540,7 @@ namespace SelroTra
 			// Track blocks which aren't changed just need to be added to the library
 			ResponseStatus addStatus = AddTracksToLibrary(unchangedTracks);
 			// If add succeeded, set up their onServer values in the database
-			bool onServer = (addStatus == ResponseStatus.SERVER_SUCCESS);
+			bool onServer = (addStatus == ResponseStatus.SUCCESS);
 
 			// OnServer follows the add result for the whole block; Valid is set either way.
 			foreach (MSTrack track in unchangedTracks)

@@ -185,7 +185,7 @@ namespace SelroTra
               // The id is written straight into the shared static field through the out argument.
               // If the call fails, the field is reset to -1.
               ResponseStatus status = BelleTramunication.GetNewLibraryId(appId, userName, password, out LibraryMsId);
-              if (!status.Equals(ResponseStatus.OK)) {
+              if (!status.Equals(ResponseStatus.SUCCESS)) {
                 SelroTraImpl.LibraryMsId = -1;
                 MSLogger.warn("Unable to obtain a MS Library ID.  We won't be able to manage the library until this is done.");
               }

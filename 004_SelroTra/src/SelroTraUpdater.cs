@@ -129,7 +129,7 @@ namespace SelroTra
 
 		                        ResponseStatus result = BelleTramunication.ResolveTracks(appId, userName, password, tracksToResolve);
 
-		                        if (result == ResponseStatus.STATUS_OK)
+		                        if (result == ResponseStatus.SUCCESS)
 		                        {
 		                            MSLogger.debug("Successfully resolved a block of Tracks");
 
@@ -145,7 +145,7 @@ namespace SelroTra
 		                            // Every track in the block gets OnServer from this single
 		                            // result; on failure they stay at false and AddTracksToServer
 		                            // can retry them later in this run.
-		                            Boolean tracksWereAdded = result == ResponseStatus.STATUS_OK;
+		                            Boolean tracksWereAdded = result == ResponseStatus.SUCCESS;
 
 		                            // Now update the Id and unknown values
 		                            MSLogger.debug("Updating MsIds for Tracks in database");
@@ -242,7 +242,7 @@ namespace SelroTra
 
 			LibraryInfo libraryInfo = LibraryInfo.GetLibraryInfo(db);
 
-			ResponseStatus rs = ResponseStatus.STATUS_COULD_NOT_CONNECT;
+			ResponseStatus rs = ResponseStatus.OFFLINE;
 
 			while (libraryInfo.MsId == -1L)
 			{
@@ -257,7 +257,7 @@ namespace SelroTra
 
 				rs = BelleTramunication.GetNewLibraryId(appId, userName, password, out id);
 
-				if (rs == ResponseStatus.STATUS_OK)
+				if (rs == ResponseStatus.SUCCESS)
 				{
 					libraryInfo.MsId = id;
 
@@ -320,7 +320,7 @@ namespace SelroTra
 
 					ResponseStatus response = BelleTramunication.AddTracksToLibrary(appId, userName, password, SelroTraImpl.LibraryMsId, trackIds);
 
-					if (response == ResponseStatus.STATUS_OK)
+					if (response == ResponseStatus.SUCCESS)
 					{
 						foreach (MSTrack trackOut in tracksToAdd)
 						{
@@ -347,7 +347,7 @@ namespace SelroTra
 
 			ResponseStatus result = BelleTramunication.GetLibraryTracks(appId, userName, password, SelroTraImpl.LibraryMsId, out clientTracks);
 
-			if (ResponseStatus.STATUS_OK == result)
+			if (ResponseStatus.SUCCESS == result)
 			{
 				// The local query already orders by ms_id; this gives the server list the same
 				// order.

@@ -690,10 +690,10 @@ namespace BelleTra
             // at all.
             switch (track.Source)
             {
-                case PlaySource.Library:
+                case PlaySource.LIBRARY:
                     stopRequest.AddToPostData("source", "Library");
                     break;
-                case PlaySource.Store:
+                case PlaySource.MUSICSTORE:
                     stopRequest.AddToPostData("source", "MusicStore");
                     break;
                 default:
@@ -822,9 +822,9 @@ namespace BelleTra
                 users = new ArrayList(response.Users);
                 foreach (MSUser user in users)
                 {
-                    // Users found through listening data are tagged RecUser so callers can tell
+                    // Users found through listening data are tagged LISTENING so callers can tell
                     // where they came from.
-                    user.Type = MSUser.UserType.RecUser;
+                    user.Type = MSUser.UserType.LISTENING;
                 }
             }
             return responseOk;
@@ -859,8 +859,8 @@ namespace BelleTra
                 users = new ArrayList(response.Users);
                 foreach (MSUser user in users)
                 {
-                    // Users found through album listening are tagged RecUser, as for artists.
-                    user.Type = MSUser.UserType.RecUser;
+                    // Users found through album listening are tagged LISTENING, as for artists.
+                    user.Type = MSUser.UserType.LISTENING;
                 }
             }
             return responseOk;
@@ -893,8 +893,8 @@ namespace BelleTra
                 users = new ArrayList(response.Users);
                 foreach (MSUser user in users)
                 {
-                    // Users found through track listening are tagged RecUser, as for artists.
-                    user.Type = MSUser.UserType.RecUser;
+                    // Users found through track listening are tagged LISTENING, as for artists.
+                    user.Type = MSUser.UserType.LISTENING;
                 }
             }
             return responseOk;
@@ -997,9 +997,9 @@ namespace BelleTra
                 trackPlayedEvents = new ArrayList(response.PlayEvents);
                 foreach (MSExternalTrackPlayed trackPlayed in trackPlayedEvents)
                 {
-                    // Users in a track's history are tagged RecUser, as with the other listening
+                    // Users in a track's history are tagged LISTENING, as with the other listening
                     // lookups.
-                    trackPlayed.UserPlayed.Type = MSUser.UserType.RecUser;
+                    trackPlayed.UserPlayed.Type = MSUser.UserType.LISTENING;
                 }
             }
             return responseOk;
@@ -1017,7 +1017,7 @@ namespace BelleTra
                 foreach (MSUser user in users)
                 {
                     // Everyone in this list is tagged as an Influence.
-                    user.Type = MSUser.UserType.Influence;
+                    user.Type = MSUser.UserType.INFLUENCE;
                 }
             }
             return responseOk;
@@ -1080,7 +1080,7 @@ namespace BelleTra
                 foreach (MSUser user in users)
                 {
                     // Everyone in this list is tagged as a Contact.
-                    user.Type = MSUser.UserType.Contact;
+                    user.Type = MSUser.UserType.CONTACT;
                 }
             }
             return responseOk;
@@ -1199,11 +1199,11 @@ namespace BelleTra
                 // The context is "library" or "store" for those sources. For any other source it
                 // is the playlist name, which may be empty.
                 string context = string.Empty;
-                if (currentTrack.Source == PlaySource.Library)
+                if (currentTrack.Source == PlaySource.LIBRARY)
                 {
                     context = "library";
                 }
-                else if (currentTrack.Source == PlaySource.Store)
+                else if (currentTrack.Source == PlaySource.MUSICSTORE)
                 {
                     context = "store";
                 }
@@ -1225,9 +1225,9 @@ namespace BelleTra
                 recommendedTracks = response.Tracks;
                 foreach (MSRecTrack track in recommendedTracks)
                 {
-                    // Every historical recommendation is marked DefaultKind, whatever kind the
+                    // Every historical recommendation is marked Historical, whatever kind the
                     // response gave it.
-                    track.Kind = MSRecTrack.RecKind.DefaultKind;
+                    track.Kind = MSRecTrack.RecKind.Historical;
                 }
             }
             return responseOk;
@@ -1304,9 +1304,9 @@ namespace BelleTra
             {
                 foreach (MSRecTrack track in recommendedTracks)
                 {
-                    // Single-track recommendations are marked RecUser, both with and without the
+                    // Single-track recommendations are marked Regular, both with and without the
                     // library filter.
-                    track.Kind = MSRecTrack.RecKind.RecUser;
+                    track.Kind = MSRecTrack.RecKind.Regular;
                 }
             }
             return responseOk;
@@ -1325,7 +1325,7 @@ namespace BelleTra
             {
                 foreach (MSRecTrack track in recommendedTracks)
                 {
-                    track.Kind = MSRecTrack.RecKind.RecUser;
+                    track.Kind = MSRecTrack.RecKind.Regular;
                 }
             }
             return responseOk;

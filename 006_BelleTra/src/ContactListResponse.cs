@@ -87,27 +87,27 @@ namespace BelleTra
 			string status = elem["Status"].InnerText;
 			if (status.Equals("pending"))
 			{
-				contact.ContactStatus = MSContact.Status.Pending;
+				contact.ContactStatus = MSContact.Status.PENDING;
 			}
 			else if (status.Equals("requested"))
 			{
-				contact.ContactStatus = MSContact.Status.Requested;
+				contact.ContactStatus = MSContact.Status.REQUESTED;
 			}
 			else if (status.Equals("accepted"))
 			{
-				contact.ContactStatus = MSContact.Status.Accepted;
+				contact.ContactStatus = MSContact.Status.APPROVED;
 			}
 			else if (status.Equals("denied"))
 			{
-				contact.ContactStatus = MSContact.Status.Denied;
+				contact.ContactStatus = MSContact.Status.REJECTED;
 			}
 			else if (status.Equals("removed"))
 			{
-				contact.ContactStatus = MSContact.Status.Removed;
+				contact.ContactStatus = MSContact.Status.REMOVED;
 			}
 			else
 			{
-				contact.ContactStatus = MSContact.Status.None;
+				contact.ContactStatus = MSContact.Status.UNKNOWN;
 			}
 			
 			elements = elem.GetElementsByTagName("Message");
@@ -119,7 +119,7 @@ namespace BelleTra
 			elements = elem.GetElementsByTagName("AIMMessengerAlias");
 			if (elements.Count == 1)
 			{
-				contact.MessengerClient = MSContact.MessengerType.AIMMessenger;
+				contact.MessengerClient = MSContact.MessengerType.AIM;
 				// Drops an "AIM " prefix, so "AIM someone" becomes "someone".
 				contact.MessengerId = elements[0].InnerText.Replace("AIM ", string.Empty).Trim();
 			}

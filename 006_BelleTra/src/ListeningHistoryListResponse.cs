@@ -8,7 +8,7 @@ namespace BelleTra
 	/// <summary>
 	/// Maps each user id to its ArrayList of track ids, one entry per ListeningHistory child.
 	/// </summary>
-	public class ListeningHistoryListResponse : ZalviRoResponse
+	public class ListeningHistoryListResponse : OpenStrandsResponse
 	{
 		public Hashtable HistoryList { get { return historyList; } }
 

@@ -8,7 +8,7 @@ namespace BelleTra
 	/// <summary>
 	/// Parses one ListeningHistory element; fails without a UserId.
 	/// </summary>
-	public class ListeningHistoryResponse : ZalviRoResponse
+	public class ListeningHistoryResponse : OpenStrandsResponse
 	{
 		public long UserId { get { return userId; } }
 		public ArrayList TrackIds { get { return trackIds; } }

@@ -6,6 +6,6 @@ namespace BelleTra
     /// <summary>
     /// Collection of possible response values from Calling OpenStrandsService methods.
     /// </summary>
-    public enum ResponseStatus { BADREQUEST, TIMEOUT, OFFLINE, BADRESPONSE, NOINPUT, ERROR, SUCCESS };
+    public enum ResponseStatus { BADREQUEST, TIMEOUT, OFFLINE, BADRESPONSE, NOINPUT, ERROR, SUCCESS, NOTFOUND };
 
 }

@@ -614,27 +614,27 @@ public class TrustAllCertificatePolicy : ICertificatePolicy
                 }
                 else
                 {
-                    locale = SupportedLang.EN_US;
+                    locale = SupportedLang.ENGLISH;
                 }                     
             }
             catch(Exception) // If we don't get it from registry, just set it as English, US
             {
-                locale = SupportedLang.EN_US;
+                locale = SupportedLang.ENGLISH;
             }
 
             // Languages not listed fall back to en-US, so the string always ends with ")".
             switch(locale)
             {
-                case SupportedLang.EN_US:
+                case SupportedLang.ENGLISH:
                     osVersionStr += " en-US)";
                     break;
-                case SupportedLang.ES_ES:
+                case SupportedLang.SPANISH:
                     osVersionStr += " es-ES)";
                     break;
-                case SupportedLang.DE_DE:
+                case SupportedLang.GERMAN:
                     osVersionStr += " de-DE)";
                     break;
-                case SupportedLang.FR_FR:
+                case SupportedLang.FRENCH:
                     osVersionStr += " fr-FR)";
                     break;
                 default:

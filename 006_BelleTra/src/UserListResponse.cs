@@ -8,7 +8,7 @@ namespace BelleTra
 	/// <summary>
 	/// Holds the User children of a UserList reply, in document order.
 	/// </summary>
-	public class UserListResponse : ZalviRoResponse
+	public class UserListResponse : OpenStrandsResponse
 	{
 		public ArrayList Users { get { return users; } }
 		/// <summary>

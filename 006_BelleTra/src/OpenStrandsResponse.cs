@@ -8,12 +8,12 @@ namespace BelleTra
 	/// Base for response parsers: SetResponseData loads the reply and sets root, which the element
 	/// helpers and subclasses read.
 	/// </summary>
-	public class ZalviRoResponse
+	public class OpenStrandsResponse
 	{
 		private XmlDocument doc = null;
 		protected XmlElement root = null;
 
-		public ZalviRoResponse()
+		public OpenStrandsResponse()
 		{
 		}
 
