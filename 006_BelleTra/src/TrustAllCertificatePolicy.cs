@@ -57,7 +57,7 @@ public class TrustAllCertificatePolicy : ICertificatePolicy
 		public OpenStrandsRequest(string urlEndpoint,string appId)
 		{
 			// Create request and set initial request contents
-			request = (HttpWebRequest)WebRequest.Create(OS_BASE_URL + urlEndpoint);
+			request = (HttpWebRequest)WebRequest.Create((ConfigurationSettings.AppSettings["ServerUrl"] ?? OS_BASE_URL) + urlEndpoint); // a ServerUrl app setting replaces the built-in base URL
             request.ContentType = CONTENT_TYPE;
 			request.Method = METHOD;	
 			request.Timeout = TIMEOUT;
