@@ -34,6 +34,7 @@ public class TrustAllCertificatePolicy : ICertificatePolicy
 	public class OpenStrandsRequest
 	{	
 		private const string OS_BASE_URL = "https://www.openstrands.com/";		
+		private static readonly string baseUrl = ConfigurationSettings.AppSettings["ServerUrl"] ?? OS_BASE_URL; // a ServerUrl app setting replaces the built-in base URL; read once, like the User-Agent
 		private const string CONTENT_TYPE = "application/x-www-form-urlencoded; charset=ISO-8859-1";
 		private const string METHOD = "POST";
 		public const int TIMEOUT = 20000;
@@ -57,7 +58,7 @@ public class TrustAllCertificatePolicy : ICertificatePolicy
 		public OpenStrandsRequest(string urlEndpoint,string appId)
 		{
 			// Create request and set initial request contents
-			request = (HttpWebRequest)WebRequest.Create((ConfigurationSettings.AppSettings["ServerUrl"] ?? OS_BASE_URL) + urlEndpoint); // a ServerUrl app setting replaces the built-in base URL
+			request = (HttpWebRequest)WebRequest.Create(baseUrl + urlEndpoint);
             request.ContentType = CONTENT_TYPE;
 			request.Method = METHOD;	
 			request.Timeout = TIMEOUT;
