@@ -1,0 +1,267 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using BelleTra;
+using WelriRia;
+using Xunit;
+
+namespace SelteMex.Tests
+{
+	/// <summary>
+	/// Starts the web service stand-in (stubs/server) on a free port, and an application domain
+	/// whose config file points the client's ServerUrl setting at it. Run executes a test body in
+	/// that domain and brings a failure back as text.
+	/// </summary>
+	public class ServerFixture : IDisposable
+	{
+		private readonly AppDomain client;
+		private readonly Runner runner;
+		private readonly Process server;
+		private readonly string config;
+
+		public class Runner : MarshalByRefObject
+		{
+			public string Run(CrossAppDomainDelegate body)
+			{
+				try { body(); return null; } catch (Exception e) { return e.ToString(); }
+			}
+		}
+
+		public void Run(CrossAppDomainDelegate body)
+		{
+			string failure = runner.Run(body);
+			if (failure != null) throw new Xunit.Sdk.XunitException(failure);
+		}
+
+		public ServerFixture()
+		{
+			string bin = AppDomain.CurrentDomain.BaseDirectory, root = bin;
+			while (!Directory.Exists(Path.Combine(root, "stubs", "data"))) root = Path.GetDirectoryName(root.TrimEnd('/', '\\'));
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			server = Process.Start(new ProcessStartInfo("mono", "SelteMexServer.exe " + port + " \"" + Path.Combine(root, "stubs", "data") + "\"")
+				{ WorkingDirectory = bin, UseShellExecute = false, RedirectStandardOutput = true });
+			ManualResetEvent ready = new ManualResetEvent(false);
+			server.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("listening")) ready.Set(); };
+			server.BeginOutputReadLine();
+			Assert.True(ready.WaitOne(30000));
+			config = Path.Combine(Path.GetTempPath(), "SelteMexClient" + port + ".config");
+			File.WriteAllText(config, "<configuration><appSettings><add key=\"ClientVersion\" value=\"1.0\"/>"
+				+ "<add key=\"ServerUrl\" value=\"http://127.0.0.1:" + port + "/\"/></appSettings></configuration>");
+			client = AppDomain.CreateDomain("client", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = config });
+			runner = (Runner)client.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
+		}
+
+		public void Dispose()
+		{
+			AppDomain.Unload(client);
+			server.Kill();
+			File.Delete(config);
+		}
+	}
+
+	public class ServerClientTests : IClassFixture<ServerFixture>
+	{
+		private const string App = "SelteMex-W-W";
+		private readonly ServerFixture client;
+
+		public ServerClientTests(ServerFixture fixture)
+		{
+			client = fixture;
+		}
+
+		[Fact]
+		public void LoginChecksThePasswordAndServiceInfoComesBack()
+		{
+			client.Run(() =>
+			{
+				MSUser user;
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.ValidateUser(App, "alice@example.com", "alice1", out user));
+				Assert.Equal(1001, user.MsId);
+				Assert.Equal("alice", user.Alias);
+				Assert.Equal(ResponseStatus.BADREQUEST, BelleTramunication.ValidateUser(App, "alice@example.com", "wrong", out user));
+				Assert.Equal(-1, user.MsId);
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.PingServer(App));
+				string version;
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.NewestClientVersion(App, out version));
+				Assert.Equal("1.0", version);
+				MSURLs urls;
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.GetBaseUrls(App, out urls));
+				Assert.StartsWith("http://127.0.0.1:", urls.DetailTrackUrl);
+				MSTrack random;
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.GetRandomTrack(App, out random));
+				Assert.InRange(random.MsId, 1, 999999999);
+				Assert.EndsWith(".wma", random.ClipURI);
+			});
+		}
+
+		[Fact]
+		public void ResolveFillsCatalogueIdsAndStableOrphanIds()
+		{
+			client.Run(() =>
+			{
+				ArrayList tracks = new ArrayList { Local("the paper lanterns", "Harbour Lights", "lighthouse keeper"),
+					Local("Élodie Marchand", "Café Nocturne", "Pluie"), Local("The Paper Lanterns", "Harbour Lights", "Lighthouse Keeper (Demo)") };
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.ResolveTracks(App, "bob@example.com", "bob2", tracks));
+				MSTrack known = (MSTrack)tracks[0], accented = (MSTrack)tracks[1], orphan = (MSTrack)tracks[2];
+				Assert.Equal(111, known.MsId);
+				Assert.Equal("Lighthouse Keeper", known.Name);
+				Assert.Equal(313, accented.MsId);
+				Assert.True(orphan.MsId >= 1000000000);
+				Assert.Equal(1, orphan.Artist.MsId);
+				MSTrack again = Local("The Paper Lanterns", "Harbour Lights", "Lighthouse Keeper (Demo)");
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.ResolveTrack(App, "bob@example.com", "bob2", again));
+				Assert.Equal(orphan.MsId, again.MsId);
+				Assert.Equal(ResponseStatus.BADREQUEST, BelleTramunication.ResolveTrack(App, "bob@example.com", "wrong", Local("a", "b", "c")));
+				Assert.Equal(ResponseStatus.NOINPUT, BelleTramunication.ResolveTracks(App, "bob@example.com", "bob2", new ArrayList()));
+			});
+		}
+
+		[Fact]
+		public void LibraryTagsRulesAndPlaylistsComeFromTheUsersLibrary()
+		{
+			client.Run(() =>
+			{
+				const string user = "carol@example.com", pw = "carol3";
+				long lib;
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.GetNewLibraryId(App, user, pw, out lib));
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.AddTracksToLibrary(App, user, pw, lib, new ArrayList { 111L, 112L, 311L, 312L, 411L, 412L }));
+				ArrayList tags, ids, lists;
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.GetTopCommunityTagsInLibrary(App, user, pw, lib, 3, out tags));
+				Assert.Equal("jazz", ((MSCommunityTag)tags[0]).Name);
+				Assert.Equal(4, ((MSCommunityTag)tags[0]).Strength);
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.GetLibraryTracksWithTag(App, user, pw, lib, "brass", 10, out ids));
+				Assert.Equal(new ArrayList { 411L, 412L }, ids);
+				ArrayList rules = new ArrayList { "True|Contains|CommunityTrackTag|Is|jazz", "False|Contains|Track|Is|411" };
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.GetTracksToBuildPlaylist(App, user, pw, lib, rules, 10, out ids));
+				Assert.Equal(new ArrayList { 311L, 312L }, ids);
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.CreatePlaylistsFromLibrary(App, user, pw, lib, 2, 3, out lists));
+				Assert.Equal(2, lists.Count);
+				ArrayList first = (ArrayList)lists[0];
+				Assert.Equal(3, first.Count);
+				Assert.DoesNotContain(((ArrayList)lists[1]).ToArray(), first.Contains);
+				Assert.Equal(ResponseStatus.BADREQUEST, BelleTramunication.ClearLibrary(App, "bob@example.com", "bob2", lib));
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.ClearLibrary(App, user, pw, lib));
+				BelleTramunication.GetTopCommunityTagsInLibrary(App, user, pw, lib, 3, out tags);
+				Assert.Empty(tags);
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.UploadPlaylist(App, user, pw, new MSPlaylist { Name = "mix" }));
+			});
+		}
+
+		[Fact]
+		public void RecommendationsLeaveOutTheSeedTheLibraryAndRecentPlays()
+		{
+			client.Run(() =>
+			{
+				ArrayList recs;
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.GetSingleTrackRecommendations(App, 111, 5, out recs));
+				Assert.Equal(5, recs.Count);
+				Assert.Equal(1, ((MSTrack)recs[0]).Artist.MsId);
+				Assert.DoesNotContain(recs.ToArray(), t => ((MSTrack)t).MsId == 111);
+				long lib;
+				BelleTramunication.GetNewLibraryId(App, "bob@example.com", "bob2", out lib);
+				BelleTramunication.AddTracksToLibrary(App, "bob@example.com", "bob2", lib, new ArrayList { 112L, 113L });
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.GetNonLibrarySingleTrackRecommendations(App, lib, 111, 5, out recs));
+				Assert.DoesNotContain(recs.ToArray(), t => ((MSTrack)t).MsId == 112 || ((MSTrack)t).MsId == 113);
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.GetHistoricalTrackRecommendations(App, "bob@example.com", "bob2", null, 5, out recs));
+				Assert.NotEmpty(recs);
+				Assert.DoesNotContain(recs.ToArray(), t => new ArrayList { 111L, 112L, 211L, 121L }.Contains(((MSTrack)t).MsId));
+				Assert.Equal(ResponseStatus.NOINPUT, BelleTramunication.GetSingleTrackRecommendations(App, -1, 5, out recs));
+			});
+		}
+
+		[Fact]
+		public void PlaysShowUpInListenersAndHistory()
+		{
+			client.Run(() =>
+			{
+				MSPlayedTrack play = new MSPlayedTrack { MsId = 613, StartTime = DateTime.Now.AddMinutes(-3), StopTime = DateTime.Now };
+				play.Album.MsId = 61;
+				play.Artist.MsId = 6;
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.StartPlay(App, "erin@example.com", "erin5", play, true));
+				ArrayList users;
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.UsersListeningToTrack(App, 613, out users));
+				Assert.Equal("erin", ((MSUser)users[0]).Alias);
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.StopPlay(App, "erin@example.com", "erin5", play, true));
+				MSUser erin = new MSUser { MsId = 1005 };
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.ListeningHistoryForUser(App, 2, erin, true));
+				Assert.Equal("erin", erin.Alias);
+				Assert.Equal(2, erin.TrackHistory.Count);
+				Assert.Equal("Sparkplug", ((MSTrack)erin.TrackHistory[0]).Name);
+				play.MsId = 999;
+				Assert.Equal(ResponseStatus.BADREQUEST, BelleTramunication.StopPlay(App, "erin@example.com", "erin5", play, true));
+			});
+		}
+
+		[Fact]
+		public void PersonalTagsAreReplacedAndCountInTheCommunityTags()
+		{
+			client.Run(() =>
+			{
+				const string user = "carol@example.com", pw = "carol3";
+				ArrayList mine = new ArrayList { new MSPersonalTag { Name = "dusty" }, new MSPersonalTag { Name = "prairie" } };
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.SetUserTrackTags(App, user, pw, 513, mine));
+				ArrayList tags;
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.LookupPersonalTrackTags(App, user, pw, 513, out tags));
+				Assert.Equal(new[] { "dusty", "prairie" }, new[] { ((MSPersonalTag)tags[0]).Name, ((MSPersonalTag)tags[1]).Name });
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.LookupCommunityTrackTags(App, 513, out tags));
+				Assert.Contains(tags.ToArray(), t => ((MSCommunityTag)t).Name == "prairie" && ((MSCommunityTag)t).TrackOccurrences == 1);
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.SetUserTrackTags(App, user, pw, 513, new ArrayList()));
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.LookupPersonalTracksTags(App, user, pw, new ArrayList { 513L, 311L }, out tags));
+				Assert.Empty(((MSTrack)tags[0]).PersonalTags);
+				Assert.Equal("rainy day", ((MSPersonalTag)((MSTrack)tags[1]).PersonalTags[0]).Name);
+				Assert.Equal(ResponseStatus.NOINPUT, BelleTramunication.LookupCommunityTrackTags(App, -1, out tags));
+			});
+		}
+
+		[Fact]
+		public void ContactRequestsInfluencesAndUserLookup()
+		{
+			client.Run(() =>
+			{
+				const string user = "erin@example.com", pw = "erin5";
+				ArrayList contacts, users;
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.GetContacts(App, user, pw, true, out contacts));
+				MSContact alice = (MSContact)contacts[0];
+				Assert.Equal(MSContact.Status.REQUESTED, alice.ContactStatus);
+				Assert.Equal("add me?", alice.RequestMessage);
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.AcceptContact(App, user, pw, 1001));
+				Assert.Equal(ResponseStatus.BADREQUEST, BelleTramunication.DenyContact(App, user, pw, 1003));
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.RequestContact(App, user, pw, 1003, "hi"));
+				BelleTramunication.GetContacts(App, user, pw, true, out contacts);
+				Assert.Equal(MSContact.Status.APPROVED, ((MSContact)contacts[0]).ContactStatus);
+				Assert.Equal("alice@example.com", ((MSContact)contacts[0]).Email);
+				Assert.Equal(MSContact.Status.PENDING, ((MSContact)contacts[1]).ContactStatus);
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.RemoveContact(App, user, pw, 1003));
+				BelleTramunication.GetContacts(App, user, pw, true, out contacts);
+				Assert.Single(contacts);
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.AddInfluence(App, user, pw, 1002));
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.GetInfluences(App, user, pw, out users));
+				Assert.Equal("bob", ((MSUser)users[0]).Alias);
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.RemoveInfluence(App, user, pw, 1002));
+				BelleTramunication.GetInfluences(App, user, pw, out users);
+				Assert.Empty(users);
+				MSUser found;
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.LookupUserByAlias(App, "carol", out found));
+				Assert.Equal(1003, found.MsId);
+				BelleTramunication.LookupUserByAlias(App, "dave", out found);
+				Assert.Null(found);
+			});
+		}
+
+		private static MSTrack Local(string artist, string album, string name)
+		{
+			MSTrack track = new MSTrack(false);
+			track.Artist.LocalName = artist;
+			track.Album.LocalName = album;
+			track.LocalName = name;
+			return track;
+		}
+	}
+}
