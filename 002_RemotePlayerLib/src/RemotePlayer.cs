@@ -50,9 +50,7 @@ namespace RemotePlayerLib
 
 		public void Dispose()
 		{
-			// Suppression comes after the explicit cleanup, so the finalizer does not run it a
-			// second time.
-			this.Finalize();
+			// Init never connected a sink, so there is nothing to clean up before the suppression.
 			GC.SuppressFinalize(this);
 		}
 
@@ -83,6 +81,28 @@ namespace RemotePlayerLib
 		[return: MarshalAs(UnmanagedType.IUnknown)]
 		[DispId(1)]
 		object GetPlayerObject();
+	}
+
+	[ComImport]
+	[TypeLibType((short)0x1000)]
+	[InterfaceType((short)2)]
+	[Guid("E115EFDD-615E-41E1-AC29-602D24CF45D2")]
+	public interface _DRemotePlayerEvents
+	{
+	}
+
+	[ComVisible(false)]
+	[ComEventInterface(typeof(_DRemotePlayerEvents), typeof(_DRemotePlayerEvents_EventProvider))]
+	[TypeLibType((short)16)]
+	public interface _DRemotePlayerEvents_Event
+	{
+	}
+
+	[ComImport]
+	[CoClass(typeof(RemotePlayerClass))]
+	[Guid("60A31B30-D7C7-4773-87DD-2C9F878B6951")]
+	public interface RemotePlayer : _DRemotePlayer, _DRemotePlayerEvents_Event
+	{
 	}
 	#endregion
 }

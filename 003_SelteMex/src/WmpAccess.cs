@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Windows.Forms;
 using AxRemotePlayerLib;
 using Microsoft.MediaPlayer.Interop;
 using SelroTra;
@@ -18,6 +19,24 @@ namespace SelteMex
     private AxRemotePlayer remotePlayer;
     private WindowsMediaPlayer WMP;
     private MSPlayedTrack currentTrack;
+
+    /// <summary>
+    /// The remoted player control lives on the form; the player object is fetched from it as on a
+    /// reconnect.
+    /// </summary>
+    public WMPAccess(SelteMexSettings settings, Form parentForm)
+    {
+      this.remotePlayer = new AxRemotePlayer();
+      this.remotePlayer.Visible = false;
+      parentForm.Controls.Add(this.remotePlayer);
+      this.WMP_PlayerReconnect();
+      if (this.WMP == null)
+        return;
+      this.libraryPlaylistName = this.WMP.mediaCollection.getAll().name;
+      this.WMP.PlayStateChange += new _WMPOCXEvents_PlayStateChangeEventHandler(this.WMP_PlayStateChange);
+      this.WMP.PlayerReconnect += new _WMPOCXEvents_PlayerReconnectEventHandler(this.WMP_PlayerReconnect);
+      this.WMP.SwitchedToControl += new _WMPOCXEvents_SwitchedToControlEventHandler(this.WMP_SwitchedToControl);
+    }
 
     /// <summary>
     /// Nothing is released here; the player object is re-fetched from remotePlayer on reconnect.

@@ -16,19 +16,31 @@ namespace SelteMex
     private MSPlayedTrack currentTrack;
     private string musicStoreName;
 
+    public ITunesAccess(SelteMexSettings settings)
+    {
+      this.iTunes = new iTunesAppClass();
+      // Tracks played from the iTunes Store come in a playlist of the store's name.
+      this.musicStoreName = "iTunes Store";
+      this.iTunes.OnCOMCallsEnabledEvent += new _IiTunesEvents_OnCOMCallsEnabledEventEventHandler(this.iTunes_OnCOMCallsEnabledEvent);
+      this.iTunes.OnCOMCallsDisabledEvent += new _IiTunesEvents_OnCOMCallsDisabledEventEventHandler(this.iTunes_OnCOMCallsDisabledEvent);
+      this.iTunes.OnPlayerPlayEvent += new _IiTunesEvents_OnPlayerPlayEventEventHandler(this.iTunes_OnPlayerPlayEvent);
+      this.iTunes.OnPlayerStopEvent += new _IiTunesEvents_OnPlayerStopEventEventHandler(this.iTunes_OnPlayerStopEvent);
+      this.iTunes.OnAboutToPromptUserToQuitEvent += new _IiTunesEvents_OnAboutToPromptUserToQuitEventEventHandler(this.iTunes_OnAboutToPromptUserToQuitEvent);
+    }
+
     /// <summary>
     /// Releases the COM reference if ReleaseAccess was never called.
     /// </summary>
     ~ITunesAccess()
     {
-      if (this.iTunes == null)
+      if (this.iTunes == null || !Marshal.IsComObject((object) this.iTunes))
         return;
       Marshal.ReleaseComObject((object) this.iTunes);
     }
 
     public override void ReleaseAccess()
     {
-      if (this.iTunes == null)
+      if (this.iTunes == null || !Marshal.IsComObject((object) this.iTunes))
         return;
       Marshal.ReleaseComObject((object) this.iTunes);
     }

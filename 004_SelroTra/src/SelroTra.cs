@@ -9,10 +9,6 @@ using BelleTra;
 
 namespace SelroTra
 {
-	public delegate void CancelledBuilding();
-	public delegate void FinishedBuilding();
-	public delegate void NetworkFailure();
-
 	/// <summary>
 	/// An main class used to build a Library.DB database file.
 	/// 
