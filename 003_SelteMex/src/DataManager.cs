@@ -218,6 +218,15 @@ namespace SelteMex
 
         private bool shareProfile = false;
 
+        /// <summary>
+        /// Strings come from the embedded SelteMex.res.SelteMex resources in the settings' language.
+        /// </summary>
+        public DataManager (SelteMexSettings settings)
+        {
+            this.resManager = new SelteMexResourceManager("SelteMex.res.SelteMex", System.Reflection.Assembly.GetExecutingAssembly());
+            this.culture = CreateCultureInfo(settings.Language);
+        }
+
         public void InitDataManager (SelteMexSettings settings)
 		{
             this.productString = settings.ProductString;

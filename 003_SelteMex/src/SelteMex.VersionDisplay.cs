@@ -63,7 +63,7 @@ namespace SelteMex
 		
 		private void myController_ClientVersionAvailableChange()
 		{
-			WelriRia.MSSettings settings = myController.Settings;
+			SelteMexSettings settings = myController.Settings;
 			
 			// Any version that differs from the newest one counts as an update, including a
 			// current version newer than it.

@@ -146,6 +146,63 @@ namespace SelteMex
 
         #region Public Methods
 
+        /// <summary>
+        /// Version from the app config, language from the registry, and the rest from the file
+        /// Save writes (defaults when it is missing). Whether each player is installed is read as
+        /// last saved; PlayerInteropFactory.NeedToShowPlayerPrefs compares it with the App Paths keys.
+        /// </summary>
+        public SelteMexSettings()
+        {
+            userName = string.Empty;
+            password = string.Empty;
+            preferredPlayer = PlayerType.ALL;
+            libIds = new Hashtable();
+            libraryStates = new Hashtable();
+            LoadFromAppConfig();
+            ReadSettingsFromRegistry();
+            settingsFile = GetSettingsFilePath();
+            if (!File.Exists(settingsFile))
+            {
+                return;
+            }
+            try
+            {
+                XmlDocument doc = new XmlDocument();
+                doc.Load(settingsFile);
+                XmlElement config = doc.DocumentElement;
+                userName = config["username"].InnerText;
+                password = Encoding.ASCII.GetString(Convert.FromBase64String(config["password"].InnerText));
+                iTunesInstalled = Convert.ToBoolean(config[LIBKEYITUNES].InnerText);
+                wMPInstalled = Convert.ToBoolean(config[LIBKEYWMP].InnerText);
+                preferredPlayer = (PlayerType) Enum.Parse(typeof(PlayerType), config["player"].InnerText);
+                mainSaveLocation = new Point(Convert.ToInt32(config["mainSaveLocation_X"].InnerText),
+                    Convert.ToInt32(config["mainSaveLocation_Y"].InnerText));
+                visible = Convert.ToBoolean(config["visible"].InnerText);
+                communitySaveLocation = new Point(Convert.ToInt32(config["communitySaveLocation_X"].InnerText),
+                    Convert.ToInt32(config["communitySaveLocation_Y"].InnerText));
+                communitySaveHeight = Convert.ToInt32(config["communitySaveHeight"].InnerText);
+                communitySplitPosition = Convert.ToInt32(config["communitySplitPosition"].InnerText);
+                commContactsDisplayState = (DisplayState) Convert.ToInt32(config["commContactsDisplayState"].InnerText);
+                commListenersDisplayState = (DisplayState) Convert.ToInt32(config["commListenersDisplayState"].InnerText);
+                foreach (XmlElement lib in config["libraries"].GetElementsByTagName("library"))
+                {
+                    string libType = lib.GetAttribute("type");
+                    if (lib.InnerText.Length > 0)
+                    {
+                        libIds[libType] = Convert.ToInt64(lib.InnerText);
+                    }
+                    if (lib.HasAttribute("state"))
+                    {
+                        libraryStates[libType] = (LibraryState) Convert.ToInt32(lib.GetAttribute("state"));
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                MSLogger.warn("Could not read settings file " + settingsFile, e);
+            }
+        }
+
         public void InitSettings (PlayerType player)
         {
             this.playerType = player;
