@@ -103,6 +103,19 @@ namespace SelteMex
             return gp;
         }
 
+        /// <summary>
+        /// A left press starts the drag; the offset keeps the grabbed point under the cursor.
+        /// </summary>
+        public void handler_MouseDown(object sender, MouseEventArgs e)
+        {
+            if (e.Button == System.Windows.Forms.MouseButtons.Left)
+            {
+                Control form = FindForm();
+                mouseOffset = new System.Drawing.Point(form.Left - Control.MousePosition.X, form.Top - Control.MousePosition.Y);
+                isMouseDown = true;
+            }
+        }
+
         public void handler_MouseMove(object sender, MouseEventArgs e)
         {
             if (isMouseDown)

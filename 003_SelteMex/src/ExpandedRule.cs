@@ -13,14 +13,14 @@ namespace SelteMex
             get { return startsWithType; }
             set
             {
-                // Accepts only values strictly above Anything and at most DateAddedPastMonth,
+                // Accepts only values strictly above Anything and at most ArtistCommunityTagRule,
                 // skipping the three dividers; anything else, including out-of-range casts, falls
                 // back to Anything rather than throwing.
                 if (value > ExpandedRuleType.Anything &&
                     value != ExpandedRuleType.Divider1 &&
                     value != ExpandedRuleType.Divider2 &&
                     value != ExpandedRuleType.Divider3 &&
-                    value <= ExpandedRuleType.DateAddedPastMonth)
+                    value <= ExpandedRuleType.ArtistCommunityTagRule)
                     startsWithType = value;
                 else
                     startsWithType = ExpandedRuleType.Anything;
@@ -32,12 +32,12 @@ namespace SelteMex
             set
             {
                 // Same range check as StartsWithType: dividers and values outside
-                // Anything..DateAddedPastMonth are stored as Anything.
+                // Anything..ArtistCommunityTagRule are stored as Anything.
                 if (value > ExpandedRuleType.Anything &&
                     value != ExpandedRuleType.Divider1 &&
                     value != ExpandedRuleType.Divider2 &&
                     value != ExpandedRuleType.Divider3 &&
-                    value <= ExpandedRuleType.DateAddedPastMonth)
+                    value <= ExpandedRuleType.ArtistCommunityTagRule)
                     endsWithType = value;
                 else
                     endsWithType = ExpandedRuleType.Anything;
@@ -312,69 +312,69 @@ namespace SelteMex
                     newListRule.RSense = false;
                 }
 
-                newListRule.RPosition = PlayListRule.Position.Body;
+                newListRule.RPosition = PlayListRule.Position.contains;
 
                 switch (r.RuleType)
                 {
                     case RuleType.TrackRule:
-                        newListRule.RSubject = PlayListRule.Subject.Track;
-                        newListRule.RRelation = PlayListRule.Relation.Contains;
+                        newListRule.RSubject = PlayListRule.Subject.track;
+                        newListRule.RRelation = PlayListRule.Relation.IS;
                         // Item rules send the numeric id as text, while tag and year rules below
                         // send the rule name.
                         newListRule.RValue = r.Id.ToString();
                         list.Add(newListRule);
                         break;
                     case RuleType.TrackSimilarRule:
-                        newListRule.RSubject = PlayListRule.Subject.Track;
-                        newListRule.RRelation = PlayListRule.Relation.Similar;
+                        newListRule.RSubject = PlayListRule.Subject.track;
+                        newListRule.RRelation = PlayListRule.Relation.isLike;
                         newListRule.RValue = r.Id.ToString();
                         list.Add(newListRule);
                         break;
                     case RuleType.AlbumRule:
-                        newListRule.RSubject = PlayListRule.Subject.Album;
-                        newListRule.RRelation = PlayListRule.Relation.Contains;
+                        newListRule.RSubject = PlayListRule.Subject.album;
+                        newListRule.RRelation = PlayListRule.Relation.IS;
                         newListRule.RValue = r.Id.ToString();
                         list.Add(newListRule);
                         break;
                     case RuleType.AlbumSimilarRule:
-                        newListRule.RSubject = PlayListRule.Subject.Album;
-                        newListRule.RRelation = PlayListRule.Relation.Similar;
+                        newListRule.RSubject = PlayListRule.Subject.album;
+                        newListRule.RRelation = PlayListRule.Relation.isLike;
                         newListRule.RValue = r.Id.ToString();
                         list.Add(newListRule);
                         break;
                     case RuleType.ArtistRule:
-                        newListRule.RSubject = PlayListRule.Subject.Artist;
-                        newListRule.RRelation = PlayListRule.Relation.Contains;
+                        newListRule.RSubject = PlayListRule.Subject.artist;
+                        newListRule.RRelation = PlayListRule.Relation.IS;
                         newListRule.RValue = r.Id.ToString();
                         list.Add(newListRule);
                         break;
                     case RuleType.ArtistSimilarRule:
-                        newListRule.RSubject = PlayListRule.Subject.Artist;
-                        newListRule.RRelation = PlayListRule.Relation.Similar;
+                        newListRule.RSubject = PlayListRule.Subject.artist;
+                        newListRule.RRelation = PlayListRule.Relation.isLike;
                         newListRule.RValue = r.Id.ToString();
                         list.Add(newListRule);
                         break;
                     case RuleType.ArtistCommunityTagRule:
-                        newListRule.RSubject = PlayListRule.Subject.ArtistCommunityTags;
-                        newListRule.RRelation = PlayListRule.Relation.Contains;
+                        newListRule.RSubject = PlayListRule.Subject.communityArtistTag;
+                        newListRule.RRelation = PlayListRule.Relation.IS;
                         newListRule.RValue = r.Name;
                         list.Add(newListRule);
                         break;
                     case RuleType.ArtistPersonalTagRule:
-                        newListRule.RSubject = PlayListRule.Subject.ArtistPersonalTags;
-                        newListRule.RRelation = PlayListRule.Relation.Contains;
+                        newListRule.RSubject = PlayListRule.Subject.personalArtistTag;
+                        newListRule.RRelation = PlayListRule.Relation.IS;
                         newListRule.RValue = r.Name;
                         list.Add(newListRule);
                         break;
                     case RuleType.TrackCommunityTagRule:
-                        newListRule.RSubject = PlayListRule.Subject.TrackCommunityTags;
-                        newListRule.RRelation = PlayListRule.Relation.Contains;
+                        newListRule.RSubject = PlayListRule.Subject.communityTrackTag;
+                        newListRule.RRelation = PlayListRule.Relation.IS;
                         newListRule.RValue = r.Name;
                         list.Add(newListRule);
                         break;
                     case RuleType.TrackPersonalTagRule:
-                        newListRule.RSubject = PlayListRule.Subject.TrackPersonalTags;
-                        newListRule.RRelation = PlayListRule.Relation.Contains;
+                        newListRule.RSubject = PlayListRule.Subject.personalTrackTag;
+                        newListRule.RRelation = PlayListRule.Relation.IS;
                         newListRule.RValue = r.Name;
                         list.Add(newListRule);
                         break;
@@ -382,14 +382,14 @@ namespace SelteMex
                     // year still reaches the server here even though the exclusion helpers skip
                     // it.
                     case RuleType.YearsAfterRule:
-                        newListRule.RSubject = PlayListRule.Subject.Years;
-                        newListRule.RRelation = PlayListRule.Relation.AtOrAfter;
+                        newListRule.RSubject = PlayListRule.Subject.year;
+                        newListRule.RRelation = PlayListRule.Relation.greaterThan;
                         newListRule.RValue = r.Name;
                         list.Add(newListRule);
                         break;
                     case RuleType.YearsBeforeRule:
-                        newListRule.RSubject = PlayListRule.Subject.Years;
-                        newListRule.RRelation = PlayListRule.Relation.AtOrBefore;
+                        newListRule.RSubject = PlayListRule.Subject.year;
+                        newListRule.RRelation = PlayListRule.Relation.lessThan;
                         newListRule.RValue = r.Name;
                         list.Add(newListRule);
                         break;

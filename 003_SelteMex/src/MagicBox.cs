@@ -1075,6 +1075,38 @@ namespace SelteMex
         }
 
         /// <summary>
+        /// The height the control has when it loads is the visible height: rows added beyond it
+        /// make the panel taller and the scroll bar appear.
+        /// </summary>
+        private void MagicBox_Load(object sender, EventArgs e)
+        {
+            minHeight = this.Height;
+            if (actualHeight < minHeight)
+                actualHeight = minHeight;
+            panel1.Height = actualHeight;
+            if (actualHeight > minHeight)
+            {
+                vScrollBar1.Visible = true;
+                vScrollBar1.Enabled = true;
+            }
+            else if (scrollbarAlwaysVisible)
+            {
+                vScrollBar1.Visible = true;
+                vScrollBar1.Enabled = false;
+            }
+            else
+                vScrollBar1.Visible = false;
+            this.SetUpScroll();
+        }
+
+        private void vScrollBar1_Scroll(object sender, ScrollEventArgs e)
+        {
+            panel1.Location = new Point(0, -e.NewValue);
+            if (ScrollBarChanged != null)
+                ScrollBarChanged(this, e);
+        }
+
+        /// <summary>
         /// The first Maximum assignment widens the range before LargeChange is set, because the
         /// ScrollBar caps the effective LargeChange at Maximum - Minimum + 1. The final Maximum
         /// then lets Value reach actualHeight - minHeight. For example, actualHeight 480 and

@@ -1084,7 +1084,7 @@ namespace SelteMex
 			ArrayList list = new ArrayList();
 			for (int i = 0; i < listOfLibraryPersonalTags.Count; i++)
 			{
-				string tag = ((SelteMex.WelriRia.MSPersonalTag)listOfLibraryPersonalTags[i]).Name;
+				string tag = ((WelriRia.MSPersonalTag)listOfLibraryPersonalTags[i]).Name;
 				list.Add(tag);
 			}
 			ruleControls.updatePersonalTags(list);

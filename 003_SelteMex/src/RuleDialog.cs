@@ -478,6 +478,15 @@ namespace SelteMex
 		}
 		#endregion
 
+		private void RuleDialog_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		{
+			if (e.Button == MouseButtons.Left)
+			{
+				dragging = true;
+				pointClicked = new Point(e.X, e.Y);
+			}
+		}
+
 		private void RuleDialog_MouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			dragging = false;

@@ -243,6 +243,24 @@ namespace SelteMex
 			}
 		}
 
+		/// <summary>
+		/// Moves the shrink panel up by the scroll offset. SetUpScroll also calls this with made-up
+		/// arguments, so the bar is set to the new value too.
+		/// </summary>
+		private void vScrollBar1_Scroll(object sender, ScrollEventArgs e)
+		{
+			shrinkPanel1.Location = new Point(0, -e.NewValue);
+			if(vScrollBar1.Value != e.NewValue)
+			{
+				vScrollBar1.Value = e.NewValue;
+			}
+			lastScrollPosition = e.NewValue;
+			if(scrollBarChanged != null)
+			{
+				scrollBarChanged(this, e);
+			}
+		}
+
 		public void TurnOnResizeEvent()
 		{
 			// InitializeComponent already subscribes this handler, so each call adds one more

@@ -172,7 +172,7 @@ namespace SelteMex
 			this.PlayerPrefs.BackColor = System.Drawing.Color.Transparent;
 			this.PlayerPrefs.Location = new System.Drawing.Point(0, 168);
 			this.PlayerPrefs.Name = "PlayerPrefs";
-			this.PlayerPrefs.PreferredPlayer = WelriRia.PlayerType.ITUNES;
+			this.PlayerPrefs.PreferredPlayer = SelteMex.PlayerType.ITUNES;
 			this.PlayerPrefs.Size = new System.Drawing.Size(314, 122);
 			this.PlayerPrefs.TabIndex = 0;
 			// 

@@ -170,6 +170,19 @@ namespace SelteMex
 			}
 		}
 
+		/// <summary>
+		/// A left press starts dragging the form; the offset is from the cursor to the form origin.
+		/// </summary>
+		public void handler_MouseDown(Object sender, MouseEventArgs e)
+		{
+			if (e.Button == MouseButtons.Left)
+			{
+				Form ourForm=FindForm();
+				mouseOffset = new Point(ourForm.Left - Control.MousePosition.X, ourForm.Top - Control.MousePosition.Y);
+				isMouseDown = true;
+			}
+		}
+
 		public void handler_MouseMove(Object sender, MouseEventArgs e)
 		{
 			// The drag needs mouseOffset set on mouse down; until then it is the default point of

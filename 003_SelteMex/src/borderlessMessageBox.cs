@@ -7,7 +7,6 @@ using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
 
-using OpenStrandsUtils;
 
 
 namespace SelteMex
