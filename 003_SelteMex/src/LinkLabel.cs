@@ -41,6 +41,13 @@ namespace SelteMex
 		{
 			this.Width = maxWidth;
 			MSUtility.AddAndTruncateText(this, text);
+			// Where the measuring keeps no room for the "...", the cut text is wider than maxWidth
+			// and would wrap; it is then cut again in a width that leaves that room.
+			if (GetExtent(this.Text) > maxWidth)
+			{
+				this.Width = maxWidth - GetExtent("...");
+				MSUtility.AddAndTruncateText(this, text);
+			}
 			this.Width = Math.Min(GetExtent(this.Text), maxWidth);
 		}
 	}

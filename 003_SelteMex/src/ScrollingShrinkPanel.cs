@@ -245,12 +245,13 @@ namespace SelteMex
 
 		/// <summary>
 		/// Moves the shrink panel up by the scroll offset. SetUpScroll also calls this with made-up
-		/// arguments, so the bar is set to the new value too.
+		/// arguments, so the bar is set to the new value too when its range holds it (a panel
+		/// shorter than the view can leave Maximum below 0).
 		/// </summary>
 		private void vScrollBar1_Scroll(object sender, ScrollEventArgs e)
 		{
 			shrinkPanel1.Location = new Point(0, -e.NewValue);
-			if(vScrollBar1.Value != e.NewValue)
+			if(vScrollBar1.Value != e.NewValue && e.NewValue >= vScrollBar1.Minimum && e.NewValue <= vScrollBar1.Maximum)
 			{
 				vScrollBar1.Value = e.NewValue;
 			}
