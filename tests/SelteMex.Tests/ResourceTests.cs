@@ -29,7 +29,7 @@ namespace SelteMex.Tests
 					Assert.Matches(@"^([^*]|\*(?!\*)|\*\*(NUMBER|NAME|TRACKNAME)\*\*)*$", text);
 				}
 			}
-			Assert.Equal(261, keys);
+			Assert.Equal(264, keys);
 			Assert.Equal("About SelteMex", manager.GetString("About_Title"));
 			Assert.Contains("**NUMBER**", manager.GetString("Num_Tracks_Returned"));
 			Assert.Contains("**NUMBER**", manager.GetString("Minutes_Ago"));
