@@ -625,7 +625,7 @@ namespace SelteMex
 			this.Controls.Add(this.iconPB);
 			this.Controls.Add (this.approveButton);
 			this.Controls.Add (this.messageLabel);
-			this.Font				= new Font("Microsoft Sans Serif", 11F);
+			this.Font				= new Font("Microsoft Sans Serif", 11F, FontStyle.Regular, GraphicsUnit.Pixel);
 			this.Name				= "borderlessMessageBox";
 			this.StartPosition		= FormStartPosition.CenterScreen;
 
