@@ -684,31 +684,28 @@ namespace SelteMex
 			try {
 				Application.EnableVisualStyles();
 				Application.DoEvents();
-				// get owning user of the SelteMex process
-				Process p = Process.GetCurrentProcess();
-				string userName = p.StartInfo.EnvironmentVariables["username"];
-
 				int count = 0;
-				SelectQuery query = new SelectQuery("Win32_Process");
-				ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
 
-				foreach (ManagementObject mo in searcher.Get())
+				foreach (Process mo in Process.GetProcesses())
 				{
-					string[] args = new string[1];
+					ProcessModuleCollection args;
 					try 
 					{
-						// GetOwner writes the owning user name into args[0]. Processes whose owner
-						// cannot be read throw ManagementException and are skipped, so they never
-						// add to the count.
-						mo.InvokeMethod("GetOwner", (object[])args);
+						// The modules of another user's process cannot be read. Such processes
+						// throw and are skipped, so they never add to the count.
+						args = mo.Modules;
 					} 
-					catch (ManagementException) 
+					catch (Exception) 
 					{
 						continue;
 					}
-					if (mo["Name"].Equals("SelteMex.exe") && userName.Equals(args[0]))
+					foreach (ProcessModule m in args)
 					{
-						count += 1;
+						if (m.ModuleName.Equals("SelteMex.exe"))
+						{
+							count += 1;
+							break;
+						}
 					}
 				}
 				// The count includes this process, so exactly one match means no other copy of
