@@ -126,7 +126,7 @@ namespace SelteMex
 
 			try
 			{
-				clipPlayer = new WindowsMediaPlayer();
+				clipPlayer = new WindowsMediaPlayerClass();
 				clipPlayer.PlayStateChange += new _WMPOCXEvents_PlayStateChangeEventHandler(clipPlayer_PlayStateChange);
 				myDataMan.WMPAvailable = true;
 			}
