@@ -201,7 +201,7 @@ namespace SelteMex
 			// The player lives on the form's thread; a track already playing is announced from
 			// StartService.
 			Raise(new MethodInvoker(playerInteropService.StartService));
-			Raise(StartupFinished);
+			RaiseEvent(() => StartupFinished);
 		}
 
 		/// <summary>
@@ -251,7 +251,7 @@ namespace SelteMex
 		private void ping_Replied(CommandStatus status)
 		{
 			myDataMan.ReachedServer = (status == CommandStatus.SUCCESS);
-			Raise(ReachedServerChange);
+			RaiseEvent(() => ReachedServerChange);
 			if (myDataMan.ReachedServer)
 				utilityService.FetchBaseUrls();
 			if (myDataMan.ReachedServer && !myDataMan.CurrentUserValidated)
@@ -273,7 +273,7 @@ namespace SelteMex
 		/// </summary>
 		public void ValidateUser()
 		{
-			Raise(BeginningToValidateUser);
+			RaiseEvent(() => BeginningToValidateUser);
 			utilityService.ValidateUser(new CommandClientMSUser(user_Validated), myDataMan.TempUserName, myDataMan.TempPassword);
 		}
 
@@ -289,9 +289,9 @@ namespace SelteMex
 				myDataMan.UserId = user.MsId;
 				myDataMan.ShareProfile = user.ShareProfile;
 			}
-			Raise(ReachedServerChange);
+			RaiseEvent(() => ReachedServerChange);
 			SetOnline();
-			Raise(FinishedValidatingUser);
+			RaiseEvent(() => FinishedValidatingUser);
 			// Stored credentials the server turns down bring up the login, after startup has
 			// finished so that the preferences dialog is listening.
 			bool prompt = promptOnFailure && user == null && myDataMan.ReachedServer;
@@ -300,13 +300,13 @@ namespace SelteMex
 				FetchContacts();
 			FinishStartup();
 			if (prompt)
-				Raise(PromptForLogin);
+				RaiseEvent(() => PromptForLogin);
 		}
 
 		private void SetOnline()
 		{
 			myDataMan.Online = myDataMan.ReachedServer && myDataMan.CurrentUserValidated;
-			Raise(OnlineStatusChange);
+			RaiseEvent(() => OnlineStatusChange);
 		}
 
 		private void version_Replied(CommandStatus status, string version)
@@ -314,14 +314,14 @@ namespace SelteMex
 			if (status == CommandStatus.SUCCESS && version != null)
 			{
 				myDataMan.NewestVersion = version;
-				Raise(ClientVersionAvailableChange);
+				RaiseEvent(() => ClientVersionAvailableChange);
 			}
 		}
 
 		public void SetVisibility(bool visible)
 		{
 			myDataMan.Visible = visible;
-			Raise(VisibilityChanged);
+			RaiseEvent(() => VisibilityChanged);
 		}
 
 		#endregion
@@ -353,13 +353,13 @@ namespace SelteMex
 		private void player_Enabled()
 		{
 			myDataMan.PlayerAvailable = true;
-			Raise(PlayerAvailabilityChange);
+			RaiseEvent(() => PlayerAvailabilityChange);
 		}
 
 		private void player_Disabled()
 		{
 			myDataMan.PlayerAvailable = false;
-			Raise(PlayerAvailabilityChange);
+			RaiseEvent(() => PlayerAvailabilityChange);
 		}
 
 		/// <summary>
@@ -375,8 +375,8 @@ namespace SelteMex
 				myDataMan.CurrentTrack = t;
 				myDataMan.PlayerState = PlayingState.PLAYING;
 			}
-			Raise(PlayerStateChange);
-			Raise(BeginningToFetchRecs);
+			RaiseEvent(() => PlayerStateChange);
+			RaiseEvent(() => BeginningToFetchRecs);
 			trackInfoService.FetchTrackInfo((s, resolved) => track_Resolved(resolved, t), t);
 		}
 
@@ -401,8 +401,8 @@ namespace SelteMex
 
 		private void player_Closing()
 		{
-			Raise(ShutDownSelteMex);
-			Raise(ControllerHasShutDown);
+			RaiseEvent(() => ShutDownSelteMex);
+			RaiseEvent(() => ControllerHasShutDown);
 		}
 
 		private void SetPlayerState(PlayingState state)
@@ -410,7 +410,7 @@ namespace SelteMex
 			if (myDataMan.CurrentTrack == null)
 				return;
 			myDataMan.PlayerState = state;
-			Raise(PlayerStateChange);
+			RaiseEvent(() => PlayerStateChange);
 		}
 
 		/// <summary>
@@ -447,7 +447,7 @@ namespace SelteMex
 				}
 			}
 			MSPlayedTrack current = myDataMan.CurrentTrack;
-			Raise(CurrentTrackInfoUpdated);
+			RaiseEvent(() => CurrentTrackInfoUpdated);
 			remoteLibraryService.StartPlay(null, current);
 			trackInfoService.FetchTrackRecs((s, recs, id) => recs_Arrived(recs, current), current, NUM_RECS);
 			trackInfoService.FetchTrackAllTags(new CommandClientMSTrack(tags_Arrived), current.MsId);
@@ -465,7 +465,7 @@ namespace SelteMex
 			if (recs != null && recs.Count > 0)
 			{
 				myDataMan.RecTracks = recs;
-				Raise(CurrentTrackRecsUpdated);
+				RaiseEvent(() => CurrentTrackRecsUpdated);
 			}
 			else
 			{
@@ -479,7 +479,7 @@ namespace SelteMex
 				return;
 			myDataMan.RecTracks = new ArrayList();
 			myDataMan.RandomTrack = random;
-			Raise(CurrentTrackRecsUpdated);
+			RaiseEvent(() => CurrentTrackRecsUpdated);
 		}
 
 		#endregion
@@ -504,7 +504,7 @@ namespace SelteMex
 					current.CommunityTags = track.CommunityTags;
 				}
 			}
-			Raise(CurrentTrackAllTagsUpdated);
+			RaiseEvent(() => CurrentTrackAllTagsUpdated);
 		}
 
 		public ArrayList GetLibraryPersonalTags()
@@ -672,7 +672,7 @@ namespace SelteMex
 			mySettings.SetLibraryState(state);
 			myDataMan.PlayerLibraryFileCount = playerInteropService.GetNumTracksInLibrary();
 			UpdateCounts();
-			Raise(BeginningToPopulateLibrary);
+			RaiseEvent(() => BeginningToPopulateLibrary);
 			progressTimer.Change(2000, 2000);
 		}
 
@@ -685,7 +685,7 @@ namespace SelteMex
 		private void progressTimer_Tick(object state)
 		{
 			UpdateCounts();
-			Raise(LibraryPopulationCountUpdated);
+			RaiseEvent(() => LibraryPopulationCountUpdated);
 		}
 
 		private void library_PopulationDone(CommandStatus status)
@@ -693,8 +693,8 @@ namespace SelteMex
 			progressTimer.Change(Timeout.Infinite, Timeout.Infinite);
 			UpdateCounts();
 			mySettings.SetLibraryState(LibraryState.BUILT);
-			Raise(FinishedPopulatingLibrary);
-			Raise(LibraryBuildCompleted);
+			RaiseEvent(() => FinishedPopulatingLibrary);
+			RaiseEvent(() => LibraryBuildCompleted);
 		}
 
 		/// <summary>
@@ -703,7 +703,7 @@ namespace SelteMex
 		private void library_BuildEnded(CommandStatus status)
 		{
 			progressTimer.Change(Timeout.Infinite, Timeout.Infinite);
-			Raise(FinishedPopulatingLibrary);
+			RaiseEvent(() => FinishedPopulatingLibrary);
 		}
 
 		#endregion
@@ -720,7 +720,7 @@ namespace SelteMex
 			if (myDataMan.IsPlayingClip)
 			{
 				clipPlayer.controls.stop();
-				Raise(ClipStopped);
+				RaiseEvent(() => ClipStopped);
 			}
 			else if (myDataMan.PlayerState == PlayingState.PLAYING)
 			{
@@ -732,7 +732,7 @@ namespace SelteMex
 			clipPlayer.settings.volume = volume;
 			myDataMan.CurrentClipUri = e.URL;
 			myDataMan.IsPlayingClip = true;
-			Raise(ClipLoading);
+			RaiseEvent(() => ClipLoading);
 			clipPlayer.URL = e.URL;
 			clipPlayer.controls.play();
 		}
@@ -752,7 +752,7 @@ namespace SelteMex
 		private void clipPlayer_PlayStateChange(int newState)
 		{
 			if ((WMPPlayState) newState == WMPPlayState.wmppsPlaying && myDataMan.IsPlayingClip)
-				Raise(ClipPlaying);
+				RaiseEvent(() => ClipPlaying);
 			else if ((WMPPlayState) newState == WMPPlayState.wmppsMediaEnded)
 				ClipEnded();
 		}
@@ -765,7 +765,7 @@ namespace SelteMex
 					return;
 				myDataMan.IsPlayingClip = false;
 			}
-			Raise(ClipStopped);
+			RaiseEvent(() => ClipStopped);
 			if (myDataMan.WasPlaying)
 			{
 				myDataMan.WasPlaying = false;
@@ -805,7 +805,7 @@ namespace SelteMex
 				FillTrackHistories(users);
 				myDataMan.ContactList = users;
 			}
-			Raise(ContactsUpdated);
+			RaiseEvent(() => ContactsUpdated);
 		}
 
 		private void influences_Arrived(CommandStatus status, ArrayList users)
@@ -815,7 +815,7 @@ namespace SelteMex
 				FillTrackHistories(users);
 				myDataMan.InfluenceList = users;
 			}
-			Raise(InfluencesUpdated);
+			RaiseEvent(() => InfluencesUpdated);
 		}
 
 		/// <summary>
@@ -839,7 +839,7 @@ namespace SelteMex
 				}
 				FillTrackHistories(listeners);
 				myDataMan.ListeningList = listeners;
-				Raise(ListenersUpdated);
+				RaiseEvent(() => ListenersUpdated);
 			});
 		}
 
@@ -943,6 +943,22 @@ namespace SelteMex
 			});
 			worker.IsBackground = true;
 			worker.Start();
+		}
+
+		private delegate Delegate Subscribers();
+
+		/// <summary>
+		/// The subscribers are read on the form's thread, so a handler of an earlier event can
+		/// still subscribe to a later one, as if each event had been raised there.
+		/// </summary>
+		private void RaiseEvent(Subscribers subscribers)
+		{
+			Raise(new MethodInvoker(delegate()
+			{
+				Delegate d = subscribers();
+				if (d != null)
+					d.DynamicInvoke();
+			}));
 		}
 
 		/// <summary>
