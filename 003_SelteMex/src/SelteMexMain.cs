@@ -699,13 +699,19 @@ namespace SelteMex
 					{
 						continue;
 					}
+					// A process runs SelteMex.exe when that is its only .exe module; a process that
+					// loaded it as a library has an .exe of its own as well.
+					string name = null;
 					foreach (ProcessModule m in args)
 					{
-						if (m.ModuleName.Equals("SelteMex.exe"))
+						if (m.ModuleName.EndsWith(".exe"))
 						{
-							count += 1;
-							break;
+							name = (name == null) ? m.ModuleName : String.Empty;
 						}
+					}
+					if ("SelteMex.exe".Equals(name))
+					{
+						count += 1;
 					}
 				}
 				// The count includes this process, so exactly one match means no other copy of
