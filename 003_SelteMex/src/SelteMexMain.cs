@@ -684,29 +684,32 @@ namespace SelteMex
 			try {
 				Application.EnableVisualStyles();
 				Application.DoEvents();
-				// get owning user of the SelteMex process
-				Process p = Process.GetCurrentProcess();
-				string userName = p.StartInfo.EnvironmentVariables["username"];
-
 				int count = 0;
-				SelectQuery query = new SelectQuery("Win32_Process");
-				ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
 
-				foreach (ManagementObject mo in searcher.Get())
+				foreach (Process mo in Process.GetProcesses())
 				{
-					string[] args = new string[1];
+					ProcessModuleCollection args;
 					try 
 					{
-						// GetOwner writes the owning user name into args[0]. Processes whose owner
-						// cannot be read throw ManagementException and are skipped, so they never
-						// add to the count.
-						mo.InvokeMethod("GetOwner", (object[])args);
+						// The modules of another user's process cannot be read. Such processes
+						// throw and are skipped, so they never add to the count.
+						args = mo.Modules;
 					} 
-					catch (ManagementException) 
+					catch (Exception) 
 					{
 						continue;
 					}
-					if (mo["Name"].Equals("SelteMex.exe") && userName.Equals(args[0]))
+					// A process runs SelteMex.exe when that is its only .exe module; a process that
+					// loaded it as a library has an .exe of its own as well.
+					string name = null;
+					foreach (ProcessModule m in args)
+					{
+						if (m.ModuleName.EndsWith(".exe"))
+						{
+							name = (name == null) ? m.ModuleName : String.Empty;
+						}
+					}
+					if ("SelteMex.exe".Equals(name))
 					{
 						count += 1;
 					}
