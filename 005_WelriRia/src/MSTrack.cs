@@ -577,6 +577,28 @@ namespace WelriRia {
 		#region DATABASE ACCESS
 
 		#region GET
+
+		/// <summary>
+		/// Reads back the columns GenerateInsertColumnList writes. A null id column reads as -1.
+		/// </summary>
+		public override void BuildFromDataRow(DataRow row) {
+			base.BuildFromDataRow(row);
+			string albumId = NullSafeGetString(row["album_ms_id"]), artistId = NullSafeGetString(row["artist_ms_id"]);
+			LocalName = NullSafeGetString(row["local_name"]);
+			File.Name = NullSafeGetString(row["file_name"]);
+			Album.MsId = (albumId.Length == 0 ? -1 : Convert.ToInt64(albumId));
+			Album.Name = NullSafeGetString(row["album_name"]);
+			Album.Hash = NullSafeGetString(row["album_hash"]);
+			Album.LocalName = NullSafeGetString(row["album_local_name"]);
+			Artist.MsId = (artistId.Length == 0 ? -1 : Convert.ToInt64(artistId));
+			Artist.Name = NullSafeGetString(row["artist_name"]);
+			Artist.Hash = NullSafeGetString(row["artist_hash"]);
+			Artist.LocalName = NullSafeGetString(row["artist_local_name"]);
+			ClipURI = NullSafeGetString(row["clip_url"]);
+			playCount = Convert.ToInt32(row["orig_play_count"]);
+			lastPlayed = new DateTime(Convert.ToInt64(row["orig_last_played"]));
+			rating = Convert.ToInt32(row["orig_rating"]);
+		}
 		
 		public override void Persist(DataBase db) {
 			base.Persist(db);
