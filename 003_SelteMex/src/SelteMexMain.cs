@@ -686,33 +686,19 @@ namespace SelteMex
 				Application.DoEvents();
 				int count = 0;
 
-				foreach (Process mo in Process.GetProcesses())
+				foreach (Process mo in Process.GetProcessesByName("SelteMex"))
 				{
-					ProcessModuleCollection args;
 					try 
 					{
 						// The modules of another user's process cannot be read. Such processes
 						// throw and are skipped, so they never add to the count.
-						args = mo.Modules;
+						ProcessModule main = mo.MainModule;
 					} 
 					catch (Exception) 
 					{
 						continue;
 					}
-					// A process runs SelteMex.exe when that is its only .exe module; a process that
-					// loaded it as a library has an .exe of its own as well.
-					string name = null;
-					foreach (ProcessModule m in args)
-					{
-						if (m.ModuleName.EndsWith(".exe"))
-						{
-							name = (name == null) ? m.ModuleName : String.Empty;
-						}
-					}
-					if ("SelteMex.exe".Equals(name))
-					{
-						count += 1;
-					}
+					count += 1;
 				}
 				// The count includes this process, so exactly one match means no other copy of
 				// SelteMex.exe runs for this user. With two or more matches this copy returns
