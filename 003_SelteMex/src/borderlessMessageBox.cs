@@ -34,7 +34,7 @@ namespace SelteMex
 		/// </summary>
 		private int messageWidth = 192;
 		/// <summary>
-		/// Label height in px: 13 per line, never below 16.
+		/// Label height in px: one measured line height (13 for the 11 px font) per line, never below 16.
 		/// </summary>
 		private int messageHeight = 16;
 		/// <summary>
@@ -655,8 +655,8 @@ namespace SelteMex
 		/// <summary>
 		/// Wraps the message to fit maxWidth and sets messageWidth and messageHeight. Each '\n'
 		/// line is measured in the form font. A line wider than maxWidth is re-broken at spaces,
-		/// and a single word wider than maxWidth is never split. Height is 13 px per output line,
-		/// at least 16: three lines give 39, and one line gives 13, raised to 16.
+		/// and a single word wider than maxWidth is never split. Height is the font's measured line
+		/// height per output line, at least 16: at 13 px, three lines give 39, and one line gives 13, raised to 16.
 		/// </summary>
 		private void ResizeLabel()
 		{
@@ -735,10 +735,11 @@ namespace SelteMex
 					}
 				}
 			}
+			int lineHeight = (int)Math.Ceiling(gr.MeasureString("X", this.Font).Height);
 			gr.Dispose();
 
 			message = DisplayMessage.ToString();
-			messageHeight = 13 * messageCount;
+			messageHeight = lineHeight * messageCount;
 			if (messageHeight < 16)
 			{
 				messageHeight = 16;
