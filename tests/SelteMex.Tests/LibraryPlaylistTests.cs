@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml;
@@ -73,6 +74,127 @@ namespace SelteMex.Tests
 						new object[] { Numbers(summary[1]), Settings(w).GetLibraryState(), completed, tags.Count });
 				}
 			});
+		}
+
+		[Fact]
+		public void APlaylistFileImportsIntoThePlayerAndThePlayingPlaylistExportsToAFile()
+		{
+			client.Run(() =>
+			{
+				using (MainWindowHarness w = Start())
+				{
+					ArrayList summary = Answer(DialogResult.OK);
+					w.Controller.PopulateLibrary();
+					Assert.True(MainWindowHarness.Pump(() => summary.Count == 1));
+					string dir = Path.Combine(Path.GetTempPath(), "SelteMexPlaylists-" + Guid.NewGuid());
+					Directory.CreateDirectory(dir);
+					string notes = Path.Combine(dir, "notes.xspf"), trip = Path.Combine(dir, "trip.xspf"), saved = Path.Combine(dir, "saved.xspf");
+
+					// A file that is no playlist is refused with the import error.
+					File.WriteAllText(notes, "not a playlist");
+					ArrayList error = Answer(DialogResult.OK);
+					ChooseFile(notes);
+					w.Click("PlaylistImportMenuItem");
+					Assert.Equal(new object[] { Text(w, "Playlist_Import_Error_Message") }, error.ToArray());
+
+					// An XSPF playlist names its tracks by their service ids; the player gets it with
+					// the files of those tracks in the library.
+					File.WriteAllText(trip, "<?xml version=\"1.0\" encoding=\"UTF-8\"?><playlist xmlns=\"http://xspf.org/ns/0/\" version=\"1\">"
+						+ "<title>Road Trip</title><trackList>" + XspfTrack("Pollen Count", 212) + XspfTrack("Lighthouse Keeper", 111) + "</trackList></playlist>");
+					ChooseFile(trip);
+					w.Click("PlaylistImportMenuItem");
+					Assert.True(MainWindowHarness.Pump(() => !Application.OpenForms.OfType<WaitDialog>().Any()));
+					RemotedPlayer().PlayPlaylist("Road Trip");
+					Assert.True(MainWindowHarness.Pump(() => w.Get<MenuItem>("PlaylistExportMenuItem").Enabled));
+
+					// Export writes the playing playlist as XSPF, which reads back with its tracks.
+					ChooseFile(saved);
+					w.Click("PlaylistExportMenuItem");
+					Assert.True(MainWindowHarness.Pump(() => File.Exists(saved)));
+					MSPlaylist back;
+					using (Stream stream = File.OpenRead(saved))
+						back = new MSPlaylist(stream);
+					MSTrack first = (MSTrack) back.Tracks[0], second = (MSTrack) back.Tracks[1];
+					Assert.Equal(new object[] { "Road Trip", 2, "Pollen Count", 212L, "Lighthouse Keeper", 111L, "02 Pollen Count.mp3" },
+						new object[] { back.Name, back.Tracks.Count, first.Name, first.MsId, second.Name, second.MsId, Path.GetFileName(first.File.Name) });
+					Directory.Delete(dir, true);
+				}
+			});
+		}
+
+		[Fact]
+		public void ThePlayingPlaylistUploadsFromItsIconUnlessItIsTooBig()
+		{
+			client.Run(() =>
+			{
+				using (MainWindowHarness w = Start())
+				{
+					// The user makes a playlist in the player and plays it.
+					WindowsMediaPlayerClass player = RemotedPlayer();
+					IWMPPlaylist mix = player.playlistCollection.newPlaylist("Upload Mix");
+					mix.appendItem(player.mediaCollection.getAll()[4]);
+					mix.appendItem(player.mediaCollection.getAll()[0]);
+					player.PlayPlaylist("Upload Mix");
+					Assert.True(MainWindowHarness.Pump(() => w.Data.CurrentTrack != null && w.Data.CurrentTrack.Playlist == "Upload Mix"));
+					PlaylistUpload upload = Upload(w);
+					Assert.True(MainWindowHarness.Pump(() => MainWindowHarness.Get<Button>(upload, "YesBtn").Enabled));
+					Assert.Equal(Text(w, "Playlist_Upload_Success"), MainWindowHarness.Get<Label>(upload, "PromptLbl").Text);
+					upload.Close();
+
+					// Over 1000 tracks the player hands over no tracks, and nothing is uploaded.
+					IWMPPlaylist huge = player.playlistCollection.newPlaylist("Huge Mix");
+					for (int i = 0; i < 1001; i++)
+						huge.appendItem(player.mediaCollection.getAll()[i % 3]);
+					player.PlayPlaylist("Huge Mix");
+					Assert.True(MainWindowHarness.Pump(() => w.Data.CurrentTrack.Playlist == "Huge Mix"));
+					ArrayList refused = Answer(DialogResult.OK);
+					upload = Upload(w);
+					Assert.True(MainWindowHarness.Pump(() => upload.IsDisposed));
+					Assert.Equal(new object[] { Text(w, "Playlist_Size_Message") }, refused.ToArray());
+				}
+			});
+		}
+
+		/// <summary>Clicks the upload icon of the now-playing panel and answers Yes in the window it opens.</summary>
+		private static PlaylistUpload Upload(MainWindowHarness w)
+		{
+			Control icon = MainWindowHarness.Get<Control>(w.Get<NowPlayingDisplay>("CurrPlaying"), "PlistUploadBtn");
+			typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(icon, new object[] { EventArgs.Empty });
+			PlaylistUpload upload = Application.OpenForms.OfType<PlaylistUpload>().Single();
+			MainWindowHarness.Get<Button>(upload, "YesBtn").PerformClick();
+			return upload;
+		}
+
+		private static string XspfTrack(string title, long id)
+		{
+			return "<track><title>" + title + "</title><extension application=\"http://www.musicstrands.com/pdj/xspgext/siteInfo\">"
+				+ "<siteInfo><trackPage id=\"" + id + "\"></trackPage></siteInfo></extension></track>";
+		}
+
+		/// <summary>Types the path into the next file dialog that opens and presses its Open or Save button.</summary>
+		private static void ChooseFile(string path)
+		{
+			Timer timer = new Timer { Interval = 100 };
+			timer.Tick += delegate
+			{
+				Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible);
+				if (dialog == null)
+					return;
+				timer.Dispose();
+				dialog.Controls.OfType<ComboBox>().Single(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+				dialog.Controls.OfType<Button>().Single(b => b.Text == "Open" || b.Text == "Save").PerformClick();
+			};
+			timer.Start();
+		}
+
+		private static string Text(MainWindowHarness w, string key)
+		{
+			return w.Data.ResManager.GetString(key, w.Data.CurrentCulture);
+		}
+
+		private static WindowsMediaPlayerClass RemotedPlayer()
+		{
+			return (WindowsMediaPlayerClass) new AxRemotePlayer().GetPlayerObject();
 		}
 
 		private static SelteMexSettings Settings(MainWindowHarness w)
