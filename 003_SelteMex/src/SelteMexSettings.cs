@@ -156,6 +156,9 @@ namespace SelteMex
             userName = string.Empty;
             password = string.Empty;
             preferredPlayer = PlayerType.ALL;
+            // the community window's designed height and splitter position
+            communitySaveHeight = 300;
+            communitySplitPosition = 160;
             libIds = new Hashtable();
             libraryStates = new Hashtable();
             LoadFromAppConfig();
