@@ -856,7 +856,8 @@ namespace SelteMex
 		}
 
 		/// <summary>
-		/// The client gets null when no user has that alias.
+		/// The client gets a user without an id when no user has that alias, and null when the
+		/// lookup failed.
 		/// </summary>
 		public void ResolveUser(CommandClientMSUser client, string alias)
 		{
@@ -866,6 +867,8 @@ namespace SelteMex
 				ResponseStatus status = BelleTramunication.LookupUserByAlias(myDataMan.ProductString, alias, out user);
 				if (user != null)
 					FillTrackHistories(new MSUser[] { user });
+				else if (status == ResponseStatus.SUCCESS)
+					user = new MSUser();
 				Raise(client, status == ResponseStatus.SUCCESS ? CommandStatus.SUCCESS : CommandStatus.FAILURE, user);
 			});
 		}
