@@ -12,6 +12,7 @@ namespace SelteMex.Tests
 	/// uses it: made on the form's thread, started on a thread of its own, its events arriving
 	/// through the form's message loop.
 	/// </summary>
+	[Collection("players")]
 	public class ControllerTests : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture client;

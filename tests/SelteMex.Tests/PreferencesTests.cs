@@ -9,6 +9,7 @@ namespace SelteMex.Tests
 	/// <summary>
 	/// The first-run login as the main window runs it, against the web service stand-in.
 	/// </summary>
+	[Collection("players")]
 	public class PreferencesTests : IClassFixture<ServerFixture>
 	{
 		private readonly ServerFixture client;
