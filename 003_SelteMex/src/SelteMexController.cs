@@ -24,6 +24,7 @@ namespace SelteMex
 		private const int NUM_RECS = 7;
 		private const int NUM_COMMUNITY_TAGS = 200;
 		private const int NUM_HISTORY_TRACKS = 5;
+		private const int NUM_LISTENER_PLAYS = 50;
 
 		public event ControllerHasShutDown ControllerHasShutDown;
 		public event ShutDownSelteMex ShutDownSelteMex;
@@ -835,6 +836,20 @@ namespace SelteMex
 					{
 						if (user.MsId != myDataMan.UserId)
 							listeners.Add(user);
+					}
+				}
+				// The track's history tells when each listener last played it, newest first.
+				ArrayList played;
+				BelleTramunication.ListeningHistoryForTrack(myDataMan.ProductString, trackId, NUM_LISTENER_PLAYS, out played);
+				foreach (MSUser user in listeners)
+				{
+					foreach (MSExternalTrackPlayed play in (played == null) ? new ArrayList() : played)
+					{
+						if (play.UserPlayed.MsId == user.MsId)
+						{
+							user.WhosListeningTrackPlayedTime = play.BeginTime;
+							break;
+						}
 					}
 				}
 				FillTrackHistories(listeners);

@@ -175,6 +175,7 @@ namespace SelteMexServer
                 { "lookup/users", LookupUsers },
                 { "listening/tracks", ListeningToTracks },
                 { "listening/history/user", UserHistory },
+                { "listening/history/track", TrackHistory },
             };
         }
 
@@ -623,6 +624,14 @@ namespace SelteMexServer
             if (r.Flag("unique")) mine = mine.GroupBy(p => p.Track).Select(g => g.First());
             return "<PlayEventList>" + string.Concat(mine.Take(r.Int("num", 10)).Select(p => "<PlayEvent TrackId=\"" + p.Track + "\" UserId=\"" + u.Id + "\">" +
                 El("BeginTime", p.Begin) + El("EndTime", p.End) + TrackXml(tracks[p.Track]) + (r.Flag("lookupUsers") ? UserXml(u) : "") + "</PlayEvent>")) + "</PlayEventList>";
+        }
+
+        string TrackHistory(Req r)
+        {
+            long id = Known(r.Long("id")).Id;
+            IEnumerable<Play> now = users.Values.Where(u => u.NowVisible && u.NowPlaying == id).Select(u => new Play { User = u.Id, Track = id, Begin = u.LastActivity, End = u.LastActivity });
+            return "<PlayEventList>" + string.Concat(now.Concat(plays.Where(p => p.Track == id && p.Visible)).OrderByDescending(p => p.Begin).Take(r.Int("num", 10)).Select(p =>
+                "<PlayEvent TrackId=\"" + p.Track + "\" UserId=\"" + p.User + "\">" + El("BeginTime", p.Begin) + El("EndTime", p.End) + "</PlayEvent>")) + "</PlayEventList>";
         }
 
         static void Main(string[] args)

@@ -50,6 +50,7 @@ namespace SelteMex.Tests
 					shrinkPanel listeners = MainWindowHarness.Get<ScrollingShrinkPanel>(community, "listenersScrollingShrinkPanel").ShrinkPanel;
 					Assert.True(MainWindowHarness.Pump(() => Shown(listeners) == "bob carol"), Shown(listeners));
 					Assert.Contains(data.CurrentTrack.Name, listeners.Title);
+					Assert.DoesNotContain(data.ListeningList.Cast<MSUser>(), u => u.WhosListeningTrackPlayedTime == DateTime.MinValue);
 
 					Delete(contacts, "carol");
 					Assert.True(MainWindowHarness.Pump(() => Find(data.InfluenceList, "carol") == null), "influence removed");
