@@ -202,6 +202,8 @@ namespace SelteMex
 			// The player lives on the form's thread; a track already playing is announced from
 			// StartService.
 			Raise(new MethodInvoker(playerInteropService.StartService));
+			// The menu's visibility tick follows the saved setting.
+			RaiseEvent(() => VisibilityChanged);
 			RaiseEvent(() => StartupFinished);
 		}
 

@@ -156,6 +156,8 @@ namespace SelteMex
             userName = string.Empty;
             password = string.Empty;
             preferredPlayer = PlayerType.ALL;
+            // visible to others, as the main menu's item is designed ticked
+            visible = true;
             // the community window's designed height and splitter position
             communitySaveHeight = 300;
             communitySplitPosition = 160;
