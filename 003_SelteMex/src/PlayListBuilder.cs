@@ -933,11 +933,11 @@ namespace SelteMex
 				string message = string.Empty;
 				if(networkError)
 				{
-					message = noTracksFoundMessage;
+					message = OfflineNoTracksMessage;
 				}
 				else
 				{
-					message = OfflineNoTracksMessage;
+					message = noTracksFoundMessage;
 				}
 
 				// The same font is used to break the message into lines and to draw each row, so
@@ -1730,7 +1730,7 @@ namespace SelteMex
 					string s = tag.Name;
 					temp.Add(s);
 				}
-				ruleControls.updateCommunityTags(tags);
+				ruleControls.updateCommunityTags(temp);
 			}
 		}
 

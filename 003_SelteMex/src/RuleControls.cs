@@ -1171,7 +1171,7 @@ namespace SelteMex
 			
 			if( index != -1 )
 			{
-				cb.SelectedText = "";
+				// The hidden combo's text is not cleared first: reselecting the same index would not restore it.
 				cb.SelectedIndex = index;
 				cb.SelectionStart = s.Length;
 				cb.SelectionLength = cb.Text.Length;

@@ -9,12 +9,20 @@ namespace PlayerStandIns
 {
 	internal class Catalogue
 	{
-		/// <summary>The Track elements of the catalogue, in file order.</summary>
+		/// <summary>The Track elements of the catalogue, in file order; a track's file missing from the music folder is made (empty).</summary>
 		public static XmlNodeList Tracks()
 		{
 			XmlDocument doc = new XmlDocument();
 			doc.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "catalogue.xml"));
-			return doc.SelectNodes("/Catalogue/Track");
+			XmlNodeList tracks = doc.SelectNodes("/Catalogue/Track");
+			foreach (XmlElement track in tracks)
+			{
+				if (File.Exists(Location(track)))
+					continue;
+				Directory.CreateDirectory(Path.GetDirectoryName(Location(track)));
+				File.Create(Location(track)).Close();
+			}
+			return tracks;
 		}
 
 		/// <summary>Full path of a track's File attribute, under the music folder.</summary>
