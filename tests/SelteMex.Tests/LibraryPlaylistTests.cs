@@ -155,6 +155,113 @@ namespace SelteMex.Tests
 			});
 		}
 
+		[Fact]
+		public void TheBuildersRulesGetTracksFromTheServiceForAPlaylistMadeInThePlayerAndUploaded()
+		{
+			client.Run(() =>
+			{
+				using (MainWindowHarness w = Start())
+				{
+					// The builder offers to build the unbuilt library and opens; its rule row for
+					// community tags gets the library's tags once the build is done.
+					ArrayList prompts = Answer(DialogResult.OK, DialogResult.OK);
+					w.Click("PlayListBuilderMenuItem");
+					PlayListBuilder builder = Application.OpenForms.OfType<PlayListBuilder>().Single();
+					RuleControl row = MainWindowHarness.Get<RuleControls>(builder, "ruleControls")[0];
+					row.ruleTypeCombo.SelectedIndex = (int) RuleType.TrackCommunityTagRule;
+					Assert.True(MainWindowHarness.Pump(() => prompts.Count == 2 && row.ruleValueCombo.Items.Count > 0));
+
+					// A tag no track has finds nothing, which the list says.
+					Button search = MainWindowHarness.Get<Button>(builder, "searchButton"), create = MainWindowHarness.Get<Button>(builder, "createButton");
+					row.ruleValueText.Text = "polka";
+					search.PerformClick();
+					Assert.True(MainWindowHarness.Pump(() => search.Enabled));
+					Assert.Equal(Text(w, "No_Tracks_Message"), Rows(MainWindowHarness.Get<MagicBox>(builder, "trackBox")));
+
+					// Typing completes the tag; its tracks become a playlist in the player, uploaded.
+					row.ruleValueText.Text = "";
+					foreach (char c in "jaz")
+						Call(row.ruleValueText, "OnKeyPress", new KeyPressEventArgs(c));
+					Assert.Equal("jazz", row.ruleValueText.Text);
+					search.PerformClick();
+					Assert.True(MainWindowHarness.Pump(() => create.Enabled));
+					string name = MainWindowHarness.Get<TextBox>(builder, "playlistNameText").Text;
+					create.PerformClick();
+					Assert.True(MainWindowHarness.Pump(() => MainWindowHarness.Get<Label>(builder, "feedback").Text == Text(w, "PlayList_Uploaded")));
+					Assert.Equal(Files("jazz"), PlayerFiles(name));
+				}
+			});
+		}
+
+		[Fact]
+		public void TheTagCloudsTagsGiveTracksForAPlaylistInThePlayerOnThePhoneAndUploaded()
+		{
+			client.Run(() =>
+			{
+				using (MainWindowHarness w = Start())
+				{
+					ArrayList summary = Answer(DialogResult.OK);
+					w.Controller.PopulateLibrary();
+					Assert.True(MainWindowHarness.Pump(() => summary.Count == 1));
+					w.Click("tagCloudMenuItem");
+					TagCloud cloud = Application.OpenForms.OfType<TagCloud>().Single();
+					stringHolder tags = MainWindowHarness.Get<stringHolder>(cloud, "tagHolder");
+					Button create = MainWindowHarness.Get<Button>(cloud, "createButton");
+					Func<string[]> cloudTags = () => tags.MyTagLabels.Cast<Control>().Select(l => l.Text).ToArray();
+
+					// The user's own tags first, with the tracks of one.
+					Assert.Equal(new[] { "focus" }, cloudTags());
+					Call((Control) tags.MyTagLabels[0], "OnClick", EventArgs.Empty);
+					Assert.Equal("Glass Orchard Mara Quell", Rows(MainWindowHarness.Get<MagicBox>(cloud, "trackBox")));
+
+					// The community's tags of the library; a tag's tracks make a playlist in the
+					// player, uploaded, and go with an m3u list to the phone folder.
+					MainWindowHarness.Get<ComboBox>(cloud, "tagTypeCombo").SelectedIndex = 1;
+					Assert.True(MainWindowHarness.Pump(() => cloudTags().Length > 1));
+					Assert.Empty(Catalogue().Cast<XmlElement>().SelectMany(t => Regex.Split(t.GetAttribute("Tags"), ":\\d+,?")).Where(t => t != "").Except(cloudTags()));
+					Call(tags.MyTagLabels.Cast<Control>().Single(l => l.Text == "jazz"), "OnClick", EventArgs.Empty);
+					Assert.True(MainWindowHarness.Pump(() => create.Enabled));
+					create.PerformClick();
+					Label feedback = MainWindowHarness.Get<Label>(cloud, "feedback");
+					Assert.True(MainWindowHarness.Pump(() => feedback.Text == Text(w, "PlayList_Uploaded")));
+					Assert.Equal(Files("jazz"), PlayerFiles("jazz"));
+					Directory.CreateDirectory("Phone");
+					Call(MainWindowHarness.Get<Button>(cloud, "exportButton"), "OnClick", EventArgs.Empty);
+					Assert.Equal(new object[] { Text(w, "TagCloud_Playlist_Exported"), string.Join(" ", Files("jazz")) },
+						new object[] { feedback.Text, string.Join(" ", File.ReadAllLines("Phone/jazz.m3u").Where(f => File.Exists("Phone/" + f)).OrderBy(f => f)) });
+					Directory.Delete("Phone", true);
+				}
+			});
+		}
+
+		/// <summary>The file names of the catalogue's tracks with a community tag, in order.</summary>
+		private static string[] Files(string tag)
+		{
+			return Catalogue().Cast<XmlElement>().Where(t => ("," + t.GetAttribute("Tags")).Contains("," + tag + ":"))
+				.Select(t => Path.GetFileName(t.GetAttribute("File"))).OrderBy(f => f).ToArray();
+		}
+
+		/// <summary>The file names of a player playlist, in order, as the user plays it.</summary>
+		private static string[] PlayerFiles(string playlist)
+		{
+			WindowsMediaPlayerClass player = RemotedPlayer();
+			player.PlayPlaylist(playlist);
+			IWMPPlaylist playing = player.currentPlaylist;
+			return Enumerable.Range(0, playing.count).Select(i => Path.GetFileName(playing[i].sourceURL)).OrderBy(f => f).ToArray();
+		}
+
+		/// <summary>The texts of a list's rows, a row's cells joined by spaces.</summary>
+		private static string Rows(MagicBox box)
+		{
+			return string.Join(" ", box.Items.Cast<MagicRow>().SelectMany(r => r.Cols.Cast<MagicCol>()).Select(c => c.MControl.Text.Trim()).Where(t => t != ""));
+		}
+
+		/// <summary>Raises a control's event as the user's click or key would.</summary>
+		private static void Call(Control control, string method, EventArgs e)
+		{
+			typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
+		}
+
 		/// <summary>Clicks the upload icon of the now-playing panel and answers Yes in the window it opens.</summary>
 		private static PlaylistUpload Upload(MainWindowHarness w)
 		{

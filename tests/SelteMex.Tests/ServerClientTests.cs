@@ -52,7 +52,7 @@ namespace SelteMex.Tests
 			server.BeginOutputReadLine();
 			Assert.True(ready.WaitOne(30000));
 			config = Path.Combine(Path.GetTempPath(), "SelteMexClient" + port + ".config");
-			File.WriteAllText(config, "<configuration><appSettings><add key=\"ClientVersion\" value=\"1.0\"/>"
+			File.WriteAllText(config, "<configuration><appSettings><add key=\"ClientVersion\" value=\"1.0\"/><add key=\"PhonePath\" value=\"Phone\"/>"
 				+ "<add key=\"ServerUrl\" value=\"http://127.0.0.1:" + port + "/\"/></appSettings></configuration>");
 			client = AppDomain.CreateDomain("client", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = config });
 			runner = (Runner)client.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
