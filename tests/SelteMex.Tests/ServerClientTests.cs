@@ -37,7 +37,12 @@ namespace SelteMex.Tests
 			if (failure != null) throw new Xunit.Sdk.XunitException(failure);
 		}
 
-		public ServerFixture()
+		public ServerFixture() : this("1.0")
+		{
+		}
+
+		/// <summary>The client's own version (App.config's ClientVersion) is the given one.</summary>
+		protected ServerFixture(string clientVersion)
 		{
 			string bin = AppDomain.CurrentDomain.BaseDirectory, root = bin;
 			while (!Directory.Exists(Path.Combine(root, "stubs", "data"))) root = Path.GetDirectoryName(root.TrimEnd('/', '\\'));
@@ -52,7 +57,7 @@ namespace SelteMex.Tests
 			server.BeginOutputReadLine();
 			Assert.True(ready.WaitOne(30000));
 			config = Path.Combine(Path.GetTempPath(), "SelteMexClient" + port + ".config");
-			File.WriteAllText(config, "<configuration><appSettings><add key=\"ClientVersion\" value=\"1.0\"/><add key=\"PhonePath\" value=\"Phone\"/>"
+			File.WriteAllText(config, "<configuration><appSettings><add key=\"ClientVersion\" value=\"" + clientVersion + "\"/><add key=\"PhonePath\" value=\"Phone\"/>"
 				+ "<add key=\"ServerUrl\" value=\"http://127.0.0.1:" + port + "/\"/></appSettings></configuration>");
 			client = AppDomain.CreateDomain("client", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = config });
 			runner = (Runner)client.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
