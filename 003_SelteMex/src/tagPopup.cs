@@ -251,6 +251,7 @@ namespace SelteMex
 			// 
 			// tagPopup
 			// 
+			this.AutoScale = false;
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(376, 328);
 			this.Controls.AddRange(new System.Windows.Forms.Control[] {

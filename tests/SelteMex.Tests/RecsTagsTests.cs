@@ -81,15 +81,25 @@ namespace SelteMex.Tests
 					string before = Shown(tags);
 					Assert.Equal(string.Join("|", main.Data.CurrentTrack.CommunityTags.Cast<MSCommunityTag>().Select(t => t.Name + "-").OrderBy(t => t)), before);
 
-					// Tags typed into the dialog (a comma list, a quoted tag) are published together.
+					// The popup of one's own tags fits its window (its buttons were outside the window's
+					// shape); tags typed into the dialog (a comma list, a quoted tag) are published together.
+					Rectangle[] outside = null;
 					MainWindowHarness.OnDialog<TaggingDialog>(dialog =>
 					{
+						MainWindowHarness.OnDialog<tagPopup>(popup =>
+						{
+							RectangleF shape = popup.Region.GetBounds(popup.CreateGraphics());
+							outside = popup.Controls.Cast<Control>().Where(c => !shape.Contains(c.Bounds)).Select(c => c.Bounds).ToArray();
+							popup.Close();
+						});
+						MainWindowHarness.Get<Button>(dialog, "tagPopupButton").PerformClick();
 						MainWindowHarness.Get<TextBox>(dialog, "TagText").Text = "rainy, \"sea, shanty\"";
 						MainWindowHarness.Get<Button>(dialog, "SaveBtn").PerformClick();
 						MainWindowHarness.Get<Button>(dialog, "PublishBtn").PerformClick();
 					});
 					typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(icon, new object[] { EventArgs.Empty });
 					Assert.True(MainWindowHarness.Pump(() => Shown(tags).Contains("rainy")), Shown(tags));
+					Assert.Empty(outside);
 					Assert.Equal(string.Join("|", before.Split('|').Concat(new[] { "rainy", "sea, shanty" }).OrderBy(t => t)), Shown(tags));
 				}
 			});
