@@ -1,13 +1,13 @@
 using System;
 using System.IO;
-using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 
 namespace SelteMex.Tests
 {
 	/// <summary>
-	/// The first-run login as the main window runs it, against the web service stand-in.
+	/// The first run as the main window runs it, with both players installed, against the web
+	/// service stand-in.
 	/// </summary>
 	[Collection("players")]
 	public class PreferencesTests : IClassFixture<ServerFixture>
@@ -20,77 +20,59 @@ namespace SelteMex.Tests
 		}
 
 		[Fact]
-		public void AWrongFirstRunPasswordBringsTheLoginBackUntilTheRightOneIsSaved()
+		public void FirstRunLoginRefusesAWrongPasswordTakesTheRightOneAndThePlayerChosen()
 		{
 			client.Run(() =>
 			{
-				SelteMexSettings settings = new SelteMexSettings();
-				settings.InitSettings(PlayerType.WMP);
-				settings.LibraryFile = Path.GetTempFileName();
-				DataManager data = new DataManager(settings);
+				// Both players installed, as their installers register them in Mono's registry.
+				string registry = Path.Combine(Path.GetTempPath(), "SelteMexRegistry-" + Guid.NewGuid());
+				string appPaths = Path.Combine(registry, "LocalMachine/software/microsoft/windows/currentversion/app paths");
+				Directory.CreateDirectory(Path.Combine(appPaths, "itunes.exe"));
+				Directory.CreateDirectory(Path.Combine(appPaths, "wmplayer.exe"));
+				Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registry);
 
-				// Before the controller exists the preferences only keep what was typed.
-				SelteMexPrefs first = new SelteMexPrefs(String.Empty, String.Empty, PlayerType.WMP);
-				first.InitControl(data, null);
-				first.Show();
-				first.UserName = "alice@example.com";
-				first.Password = "wrong";
-				((Button)first.AcceptButton).PerformClick();
-				settings.UserName = first.UserName;
-				settings.Password = first.Password;
-				first.Close();
-				data.InitDataManager(settings);
-
-				Form main = new Form();
-				SelteMexController controller = new SelteMexController(data, settings, main);
-				SelteMexPrefs prefs = new SelteMexPrefs();
-				controller.StartupFinished += delegate { prefs.InitControl(data, controller); };
-				Assert.NotEqual(IntPtr.Zero, main.Handle);
-				new Thread(controller.StartController).Start();
-
-				// Runs inside the dialogs' own message loops: types into the login when it is
-				// shown and closes each error box.
-				string prompted = null, error = null;
-				string[] passwords = { "wrong2", "alice1" };
-				int tries = 0;
-				System.Windows.Forms.Timer user = new System.Windows.Forms.Timer();
-				user.Interval = 100;
-				user.Tick += delegate
+				// The first-run preferences only keep what is typed: alice with a wrong password, and iTunes.
+				bool choice = false;
+				MainWindowHarness.OnDialog<SelteMexPrefs>(first =>
 				{
-					foreach (Form f in Application.OpenForms)
+					choice = MainWindowHarness.Get<Control>(first, "PlayerPrefs").Visible;
+					first.UserName = "alice@example.com";
+					first.Password = "wrong";
+					MainWindowHarness.Get<RadioButton>(MainWindowHarness.Get<Control>(first, "PlayerPrefs"), "iTunesRadio").Checked = true;
+					((Button) first.AcceptButton).PerformClick();
+				});
+				using (MainWindowHarness w = new MainWindowHarness(MainWindowHarness.Settings("", "", PlayerType.ALL)))
+				{
+					Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", null);
+					Directory.Delete(registry, true);
+
+					// The service refuses it and the login comes back; another wrong password gives
+					// the login error, the right one takes the window online.
+					SelteMexPrefs prefs = w.Get<SelteMexPrefs>("PrefsDialog");
+					string prompted = null, error = null;
+					MainWindowHarness.OnDialog<SelteMexPrefs>(login =>
 					{
-						if (f is borderlessMessageBox)
-						{
-							error = f.Text;
-							f.Close();
-							return;
-						}
-					}
+						prompted = login.UserName;
+						login.Password = "wrong2";
+						MainWindowHarness.OnDialog<borderlessMessageBox>(box => { error = box.Text; box.Close(); });
+						((Button) login.AcceptButton).PerformClick();
+					});
+					Assert.True(MainWindowHarness.Pump(() => error != null), "login error");
+					MainWindowHarness.OnDialog<SelteMexPrefs>(again =>
+					{
+						again.Password = "alice1";
+						((Button) again.AcceptButton).PerformClick();
+					});
 					// Where the refused login has closed the dialog, the user opens it again.
-					if (!prefs.Visible && tries == 1 && error != null)
-						prefs.Show();
-					if (prefs.Visible && tries < passwords.Length && (tries == 0 || error != null))
-					{
-						prompted = prompted ?? prefs.UserName;
-						prefs.Password = passwords[tries++];
-						((Button)prefs.AcceptButton).PerformClick();
-					}
-				};
-				user.Start();
-				for (int i = 0; i < 600 && (!data.Online || prefs.Visible); i++)
-				{
-					Application.DoEvents();
-					Thread.Sleep(50);
+					if (!prefs.Visible)
+						w.Click("PreferencesMenuItem");
+					Assert.True(MainWindowHarness.Pump(() => w.Data.Online && !prefs.Visible), "online");
+					Control status = w.Get<Control>("StatusDisplay");
+					Assert.Equal(new object[] { true, "alice@example.com", "Login Error", "alice", true, PlayerType.ITUNES, "alice1" },
+						new object[] { choice, prompted, error, MainWindowHarness.Get<Control>(status, "aliasDisplay").Text,
+							MainWindowHarness.Get<Control>(status, "aliasDisplay").Visible, w.Get<SelteMexSettings>("mySettings").PreferredPlayer,
+							w.Get<SelteMexSettings>("mySettings").Password });
 				}
-				user.Stop();
-				controller.StopController();
-
-				Assert.Equal("alice@example.com", prompted);
-				Assert.Equal("Login Error", error);
-				Assert.True(data.Online);
-				Assert.Equal("alice", data.UserAlias);
-				Assert.Equal("alice1", settings.Password);
-				Assert.False(prefs.Visible);
 			});
 		}
 	}

@@ -20,8 +20,8 @@ namespace SelteMex.Tests
 	{
 		private readonly AppDomain client;
 		private readonly Runner runner;
-		private readonly Process server;
-		private readonly string config;
+		private Process server;
+		private readonly string config, serverArgs, bin;
 
 		public class Runner : MarshalByRefObject
 		{
@@ -44,23 +44,36 @@ namespace SelteMex.Tests
 		/// <summary>The client's own version (App.config's ClientVersion) is the given one.</summary>
 		protected ServerFixture(string clientVersion)
 		{
-			string bin = AppDomain.CurrentDomain.BaseDirectory, root = bin;
+			string root = bin = AppDomain.CurrentDomain.BaseDirectory;
 			while (!Directory.Exists(Path.Combine(root, "stubs", "data"))) root = Path.GetDirectoryName(root.TrimEnd('/', '\\'));
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 			probe.Start();
 			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
-			server = Process.Start(new ProcessStartInfo("mono", "SelteMexServer.exe " + port + " \"" + Path.Combine(root, "stubs", "data") + "\"")
-				{ WorkingDirectory = bin, UseShellExecute = false, RedirectStandardOutput = true });
-			ManualResetEvent ready = new ManualResetEvent(false);
-			server.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("listening")) ready.Set(); };
-			server.BeginOutputReadLine();
-			Assert.True(ready.WaitOne(30000));
+			serverArgs = "SelteMexServer.exe " + port + " \"" + Path.Combine(root, "stubs", "data") + "\"";
+			Up();
 			config = Path.Combine(Path.GetTempPath(), "SelteMexClient" + port + ".config");
 			File.WriteAllText(config, "<configuration><appSettings><add key=\"ClientVersion\" value=\"" + clientVersion + "\"/><add key=\"PhonePath\" value=\"Phone\"/>"
 				+ "<add key=\"ServerUrl\" value=\"http://127.0.0.1:" + port + "/\"/></appSettings></configuration>");
 			client = AppDomain.CreateDomain("client", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = config });
 			runner = (Runner)client.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
+		}
+
+		/// <summary>Starts the server (again, on the same port and with fresh seed data).</summary>
+		public void Up()
+		{
+			server = Process.Start(new ProcessStartInfo("mono", serverArgs) { WorkingDirectory = bin, UseShellExecute = false, RedirectStandardOutput = true });
+			ManualResetEvent ready = new ManualResetEvent(false);
+			server.OutputDataReceived += (s, e) => { if (e.Data != null && e.Data.StartsWith("listening")) ready.Set(); };
+			server.BeginOutputReadLine();
+			Assert.True(ready.WaitOne(30000));
+		}
+
+		/// <summary>Stops the server, which the client then cannot reach.</summary>
+		public void Down()
+		{
+			server.Kill();
+			server.WaitForExit();
 		}
 
 		public void Dispose()
