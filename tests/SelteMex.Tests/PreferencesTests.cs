@@ -29,6 +29,7 @@ namespace SelteMex.Tests
 				string appPaths = Path.Combine(registry, "LocalMachine/software/microsoft/windows/currentversion/app paths");
 				Directory.CreateDirectory(Path.Combine(appPaths, "itunes.exe"));
 				Directory.CreateDirectory(Path.Combine(appPaths, "wmplayer.exe"));
+				string machine = Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH");
 				Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", registry);
 
 				// The first-run preferences only keep what is typed: alice with a wrong password, and iTunes.
@@ -43,7 +44,7 @@ namespace SelteMex.Tests
 				});
 				using (MainWindowHarness w = new MainWindowHarness(MainWindowHarness.Settings("", "", PlayerType.ALL)))
 				{
-					Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", null);
+					Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", machine);
 					Directory.Delete(registry, true);
 
 					// The service refuses it and the login comes back; another wrong password gives
