@@ -93,6 +93,8 @@ namespace SelteMex.Tests
 					w.Controller.PlayerPlayButtonClick();
 					long hidden = Next(w, Next(w, -1));
 					long shown = Next(w, hidden);
+					// The hidden track's end has been reported before the user turns visibility on.
+					Assert.True(MainWindowHarness.Pump(() => MainWindowHarness.Get<Abortable>(w.Controller, "lastStopReport").IsDone()), "reported");
 					w.Click("VisibilityMenuItem");
 					Assert.True(visible.Checked);
 					Next(w, shown);
