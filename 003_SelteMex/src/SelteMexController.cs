@@ -77,6 +77,7 @@ namespace SelteMex
 		private object stateLock = new object();
 		private bool started = false;
 		private bool stopped = false;
+		private bool onlineStarted = false;
 		private bool promptOnFailure = false;
 		private bool communityOpen = false;
 
@@ -173,38 +174,45 @@ namespace SelteMex
 			// True means the database was recreated and needs a full rebuild.
 			bool rebuild = localLibraryService.StartService();
 			if (online)
-			{
-				localLibraryService.GetValidLibraryId();
-				mySettings.SetLibId(myDataMan.LibId);
-				utilityService.CheckForNewerVersion(new CommandClientString(version_Replied));
-				remoteLibraryService.ReportOfflinePlays(null);
-				FetchContacts();
-			}
-			if (rebuild)
-			{
+				StartOnline(rebuild);
+			else if (rebuild)
 				RebuildLibrary(false);
-			}
-			else if (online)
-			{
-				switch (mySettings.GetLibraryState())
-				{
-					case LibraryState.PARTIAL:
-						PopulateLibrary();
-						break;
-					case LibraryState.PARTIAL_REBUILD:
-						RebuildLibrary(true);
-						break;
-					case LibraryState.BUILT:
-						localLibraryService.UpdateLibrary();
-						break;
-				}
-			}
 			// The player lives on the form's thread; a track already playing is announced from
 			// StartService.
 			Raise(new MethodInvoker(playerInteropService.StartService));
 			// The menu's visibility tick follows the saved setting.
 			RaiseEvent(() => VisibilityChanged);
 			RaiseEvent(() => StartupFinished);
+		}
+
+		/// <summary>
+		/// Runs once, when the client is first online: at startup or at a later login or ping.
+		/// </summary>
+		private void StartOnline(bool rebuild)
+		{
+			onlineStarted = true;
+			localLibraryService.GetValidLibraryId();
+			mySettings.SetLibId(myDataMan.LibId);
+			utilityService.CheckForNewerVersion(new CommandClientString(version_Replied));
+			remoteLibraryService.ReportOfflinePlays(null);
+			FetchContacts();
+			if (rebuild)
+			{
+				RebuildLibrary(false);
+				return;
+			}
+			switch (mySettings.GetLibraryState())
+			{
+				case LibraryState.PARTIAL:
+					PopulateLibrary();
+					break;
+				case LibraryState.PARTIAL_REBUILD:
+					RebuildLibrary(true);
+					break;
+				case LibraryState.BUILT:
+					localLibraryService.UpdateLibrary();
+					break;
+			}
 		}
 
 		/// <summary>
@@ -299,8 +307,10 @@ namespace SelteMex
 			// finished so that the preferences dialog is listening.
 			bool prompt = promptOnFailure && user == null && myDataMan.ReachedServer;
 			promptOnFailure = false;
-			if (user != null && started)
+			if (user != null && started && onlineStarted)
 				FetchContacts();
+			else if (user != null && started)
+				StartOnline(false);
 			FinishStartup();
 			if (prompt)
 				RaiseEvent(() => PromptForLogin);

@@ -42,7 +42,11 @@ namespace SelteMex.Tests
 					MainWindowHarness.Get<RadioButton>(MainWindowHarness.Get<Control>(first, "PlayerPrefs"), "iTunesRadio").Checked = true;
 					((Button) first.AcceptButton).PerformClick();
 				});
-				using (MainWindowHarness w = new MainWindowHarness(MainWindowHarness.Settings("", "", PlayerType.ALL)))
+				SelteMexSettings firstRun = MainWindowHarness.Settings("", "", PlayerType.ALL);
+				SelteMexSettings iTunesLibrary = new SelteMexSettings();
+				iTunesLibrary.InitSettings(PlayerType.ITUNES);
+				File.Delete(iTunesLibrary.LibraryFile);
+				using (MainWindowHarness w = new MainWindowHarness(firstRun))
 				{
 					Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", machine);
 					Directory.Delete(registry, true);
@@ -68,6 +72,8 @@ namespace SelteMex.Tests
 					if (!prefs.Visible)
 						w.Click("PreferencesMenuItem");
 					Assert.True(MainWindowHarness.Pump(() => w.Data.Online && !prefs.Visible), "online");
+					// Online only now, the client still gets its library id.
+					Assert.True(MainWindowHarness.Pump(() => w.Data.LibId != -1), "library id");
 					Control status = w.Get<Control>("StatusDisplay");
 					Assert.Equal(new object[] { true, "alice@example.com", "Login Error", "alice", true, PlayerType.ITUNES, "alice1" },
 						new object[] { choice, prompted, error, MainWindowHarness.Get<Control>(status, "aliasDisplay").Text,
