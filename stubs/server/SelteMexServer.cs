@@ -2,10 +2,12 @@
 // An HttpListener on http://127.0.0.1:<port>/ answering the form POSTs that
 // 006_BelleTra/src/BelleTramunication.cs sends, with the XML its response parsers read. Every
 // answer is computed from the seed files in stubs/data (catalogue.xml, community.xml,
-// service.xml) and from what clients send while it runs, which is kept in memory only.
+// service.xml) and from what clients send. The calls that change something are appended to
+// changes.log in the state directory and replayed on top of the seed at the next start.
 // Failures are HTTP error statuses: 401 bad login, 403 not the user's library, 404 unknown
 // endpoint/user/track, 400 malformed input.
 // Start: mono SelteMexServer.exe <port> [data directory, default stubs/data]
+//        [state directory, default SelteMexServer in the user's local application data]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -67,7 +69,10 @@ namespace SelteMexServer
         public static readonly Encoding Cp1252 = Encoding.GetEncoding(1252);
         static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
         const long OrphanBase = 1000000000L;
-        string baseUrl;
+        static readonly HashSet<string> Kept = new HashSet<string> { "user/match/tracks", "user/library/new", "user/library/add",
+            "user/library/clear", "user/track/played", "user/upload/playlist", "user/tag/tracks", "user/contacts/request",
+            "user/contacts/accept", "user/contacts/deny", "user/contacts/remove", "user/influences/add", "user/influences/remove" };
+        string baseUrl, state;
         Dictionary<long, Track> tracks = new Dictionary<long, Track>();
         Dictionary<string, Track> byName = new Dictionary<string, Track>();
         Dictionary<string, long> artistIds = new Dictionary<string, long>(), albumIds = new Dictionary<string, long>();
@@ -89,9 +94,10 @@ namespace SelteMexServer
         static long Now { get { return Ms(DateTime.UtcNow); } }
         static long Ms(DateTime t) { return (long)(t.ToUniversalTime() - Epoch).TotalMilliseconds; }
 
-        public Service(string dir, string baseUrl)
+        public Service(string dir, string state, string baseUrl)
         {
             this.baseUrl = baseUrl;
+            this.state = state;
             foreach (XmlElement e in Load(dir, "catalogue.xml").SelectNodes("//Track"))
             {
                 if (e.GetAttribute("Id") == "") continue; // known to the players only
@@ -177,6 +183,14 @@ namespace SelteMexServer
                 { "listening/history/user", UserHistory },
                 { "listening/history/track", TrackHistory },
             };
+            if (File.Exists(state))
+                foreach (string line in File.ReadAllLines(state, Cp1252))
+                {
+                    int sp = line.IndexOf(' ');
+                    Req r = new Req(line.Substring(sp + 1));
+                    r.User = users.Values.First(u => u.Name == r.One("username"));
+                    handlers[line.Substring(0, sp)](r);
+                }
         }
 
         static XmlDocument Load(string dir, string file) { XmlDocument d = new XmlDocument(); d.Load(Path.Combine(dir, file)); return d; }
@@ -189,8 +203,9 @@ namespace SelteMexServer
             {
                 Func<Req, string> handler;
                 if (ctx.Request.HttpMethod != "POST" || !handlers.TryGetValue(path, out handler)) throw new HttpError(404);
-                Req r;
-                using (StreamReader rd = new StreamReader(ctx.Request.InputStream, Cp1252)) r = new Req(rd.ReadToEnd());
+                string form;
+                using (StreamReader rd = new StreamReader(ctx.Request.InputStream, Cp1252)) form = rd.ReadToEnd();
+                Req r = new Req(form);
                 lock (this)
                 {
                     if (path.StartsWith("user/"))
@@ -200,6 +215,7 @@ namespace SelteMexServer
                         r.User.LastActivity = Now;
                     }
                     body = handler(r) ?? "";
+                    if (Kept.Contains(path)) File.AppendAllText(state, path + " " + form + "\n", Cp1252);
                 }
             }
             catch (HttpError e) { code = e.Code; }
@@ -636,9 +652,11 @@ namespace SelteMexServer
 
         static void Main(string[] args)
         {
-            if (args.Length < 1) { Console.Error.WriteLine("usage: mono SelteMexServer.exe <port> [data directory]"); Environment.Exit(2); }
+            if (args.Length < 1) { Console.Error.WriteLine("usage: mono SelteMexServer.exe <port> [data directory] [state directory]"); Environment.Exit(2); }
             string url = "http://127.0.0.1:" + int.Parse(args[0]) + "/";
-            Service service = new Service(args.Length > 1 ? args[1] : Path.Combine("stubs", "data"), url);
+            string state = args.Length > 2 ? args[2] : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "SelteMexServer");
+            Directory.CreateDirectory(state);
+            Service service = new Service(args.Length > 1 ? args[1] : Path.Combine("stubs", "data"), Path.Combine(state, "changes.log"), url);
             HttpListener listener = new HttpListener();
             listener.Prefixes.Add(url);
             listener.Start();

@@ -12,16 +12,16 @@ using Xunit;
 namespace SelteMex.Tests
 {
 	/// <summary>
-	/// Starts the web service stand-in (stubs/server) on a free port, and an application domain
-	/// whose config file points the client's ServerUrl setting at it. Run executes a test body in
-	/// that domain and brings a failure back as text.
+	/// Starts the web service stand-in (stubs/server) on a free port, with a new folder for its
+	/// state, and an application domain whose config file points the client's ServerUrl setting
+	/// at it. Run executes a test body in that domain and brings a failure back as text.
 	/// </summary>
 	public class ServerFixture : IDisposable
 	{
 		private readonly AppDomain client;
 		private readonly Runner runner;
 		private Process server;
-		private readonly string config, serverArgs, bin;
+		private readonly string config, serverArgs, bin, state = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
 
 		public class Runner : MarshalByRefObject
 		{
@@ -50,7 +50,7 @@ namespace SelteMex.Tests
 			probe.Start();
 			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
-			serverArgs = "SelteMexServer.exe " + port + " \"" + Path.Combine(root, "stubs", "data") + "\"";
+			serverArgs = "SelteMexServer.exe " + port + " \"" + Path.Combine(root, "stubs", "data") + "\" \"" + state + "\"";
 			Up();
 			config = Path.Combine(Path.GetTempPath(), "SelteMexClient" + port + ".config");
 			File.WriteAllText(config, "<configuration><appSettings><add key=\"ClientVersion\" value=\"" + clientVersion + "\"/><add key=\"PhonePath\" value=\"Phone\"/>"
@@ -59,7 +59,7 @@ namespace SelteMex.Tests
 			runner = (Runner)client.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
 		}
 
-		/// <summary>Starts the server (again, on the same port and with fresh seed data).</summary>
+		/// <summary>Starts the server (again, on the same port, with the seed data and what clients changed before).</summary>
 		public void Up()
 		{
 			server = Process.Start(new ProcessStartInfo("mono", serverArgs) { WorkingDirectory = bin, UseShellExecute = false, RedirectStandardOutput = true });
@@ -81,6 +81,7 @@ namespace SelteMex.Tests
 			AppDomain.Unload(client);
 			server.Kill();
 			File.Delete(config);
+			Directory.Delete(state, true);
 		}
 	}
 
@@ -272,6 +273,33 @@ namespace SelteMex.Tests
 				Assert.Null(found);
 			});
 		}
+
+		[Fact]
+		public void LibraryTagsAndContactsOutliveARestart()
+		{
+			const string user = "alice@example.com", pw = "alice1";
+			client.Run(() =>
+			{
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.GetNewLibraryId(App, user, pw, out library));
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.AddTracksToLibrary(App, user, pw, library, new ArrayList { 111L, 112L }));
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.SetUserTrackTags(App, user, pw, 112, new ArrayList { new MSPersonalTag { Name = "day one" } }));
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.AcceptContact(App, user, pw, 1003));
+			});
+			client.Down();
+			client.Up();
+			client.Run(() =>
+			{
+				ArrayList ids, tags, contacts;
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.GetLibraryTracksWithTag(App, user, pw, library, "day one", 10, out ids));
+				Assert.Equal(new ArrayList { 112L }, ids);
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.LookupPersonalTrackTags(App, user, pw, 112, out tags));
+				Assert.Equal("day one", ((MSPersonalTag)tags[0]).Name);
+				Assert.Equal(ResponseStatus.SUCCESS, BelleTramunication.GetContacts(App, user, pw, true, out contacts));
+				Assert.Contains(contacts.ToArray(), c => ((MSContact)c).MsId == 1003 && ((MSContact)c).ContactStatus == MSContact.Status.APPROVED);
+			});
+		}
+
+		private static long library;
 
 		private static MSTrack Local(string artist, string album, string name)
 		{
