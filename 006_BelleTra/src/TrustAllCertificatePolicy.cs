@@ -189,6 +189,9 @@ public class TrustAllCertificatePolicy : ICertificatePolicy
 							reqStream = request.GetRequestStream();
 							reqStream.Write(bytePostData, 0, bytePostData.Length);
 							reqStream.Flush();
+							// Mono sends the request only when the response is asked for, so a
+							// proxy's 407 comes from here rather than from GetRequestStream.
+							res = (HttpWebResponse)request.GetResponse();
 							break;
 						}
 						catch(ObjectDisposedException exc) // bug in .NET framework can result in a request getting disposed of before sending
@@ -225,6 +228,12 @@ public class TrustAllCertificatePolicy : ICertificatePolicy
 						}
 						catch(WebException wex)	// Also can get weird errors trying to write to the request stream natively
 						{
+							// Once the stream is written, the failure is GetResponse's. It goes on as it
+							// came unless it is a proxy's 407 with tries left.
+							if(reqStream != null && (tryCount >= 3 || wex.Response == null || ((HttpWebResponse)wex.Response).StatusCode != HttpStatusCode.ProxyAuthenticationRequired))
+							{
+								throw;
+							}
                             MSLogger.warn("-----Start Exception-----");
                             MSLogger.warn(wex.ToString());
                             MSLogger.warn("Attempting again");
@@ -237,12 +246,12 @@ public class TrustAllCertificatePolicy : ICertificatePolicy
 
                             #region Proxy Authentication
                             // A proxy 407 arrives wrapped as the inner WebException of the one
-                            // caught here. Only that case prompts the user; every other
-                            // WebException just retries.
-                            if(wex.InnerException != null && wex.InnerException.GetType() == typeof(WebException))
+                            // caught here or, from GetResponse, as this one itself. Only that case
+                            // prompts the user; every other WebException just retries.
+                            if(reqStream != null || (wex.InnerException != null && wex.InnerException.GetType() == typeof(WebException)))
                             {
                                 // This is the exepected exception - make it a WebException and process
-                                WebException innerExc = (WebException)wex.InnerException;
+                                WebException innerExc = reqStream != null ? wex : (WebException)wex.InnerException;
 
                                 // If we get a 407 error, we need to update command line
                                 if(innerExc.Response != null && ((HttpWebResponse)innerExc.Response).StatusCode == HttpStatusCode.ProxyAuthenticationRequired)
@@ -373,10 +382,9 @@ public class TrustAllCertificatePolicy : ICertificatePolicy
 				else
 				{					
 					request.ContentLength = 0;
+					// Get the response        
+					res = (HttpWebResponse)request.GetResponse();
 				}
-
-				// Get the response        
-                res = (HttpWebResponse)request.GetResponse();
 				TextReader reader1 = StreamReader.Synchronized(new StreamReader(res.GetResponseStream(), Encoding.GetEncoding(1252)));
 				response = reader1.ReadToEnd();
 				reader1.Close();

@@ -4,7 +4,9 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using BelleTra;
 using WelriRia;
 using Xunit;
@@ -41,8 +43,8 @@ namespace SelteMex.Tests
 		{
 		}
 
-		/// <summary>The client's own version (App.config's ClientVersion) is the given one.</summary>
-		protected ServerFixture(string clientVersion)
+		/// <summary>The client's own version (App.config's ClientVersion) is the given one, its ServerUrl names the given host.</summary>
+		protected ServerFixture(string clientVersion, string host = "127.0.0.1")
 		{
 			string root = bin = AppDomain.CurrentDomain.BaseDirectory;
 			while (!Directory.Exists(Path.Combine(root, "stubs", "data"))) root = Path.GetDirectoryName(root.TrimEnd('/', '\\'));
@@ -54,7 +56,7 @@ namespace SelteMex.Tests
 			Up();
 			config = Path.Combine(Path.GetTempPath(), "SelteMexClient" + port + ".config");
 			File.WriteAllText(config, "<configuration><appSettings><add key=\"ClientVersion\" value=\"" + clientVersion + "\"/><add key=\"PhonePath\" value=\"Phone\"/>"
-				+ "<add key=\"ServerUrl\" value=\"http://127.0.0.1:" + port + "/\"/></appSettings></configuration>");
+				+ "<add key=\"ServerUrl\" value=\"http://" + host + ":" + port + "/\"/></appSettings></configuration>");
 			client = AppDomain.CreateDomain("client", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = config });
 			runner = (Runner)client.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
 		}
@@ -308,6 +310,82 @@ namespace SelteMex.Tests
 			track.Album.LocalName = album;
 			track.LocalName = name;
 			return track;
+		}
+	}
+
+	/// <summary>A ServerUrl host that only the proxy resolves, as Mono sends loopback addresses past a proxy.</summary>
+	public class ProxiedClientFixture : ServerFixture
+	{
+		public ProxiedClientFixture() : base("1.0", "selte.proxied")
+		{
+		}
+	}
+
+	/// <summary>
+	/// The client through a proxy that asks for credentials, which the client's prompt takes from the user.
+	/// </summary>
+	[Collection("players")]
+	public class ProxyTests : IClassFixture<ProxiedClientFixture>
+	{
+		private readonly ServerFixture client;
+
+		public ProxyTests(ProxiedClientFixture fixture)
+		{
+			client = fixture;
+		}
+
+		[Fact]
+		public void AProxyAskingForCredentialsGetsThoseTypedInItsPrompt()
+		{
+			client.Run(() =>
+			{
+				// The proxy answers 407 to a request without credentials and sends the others on to the web service stand-in.
+				TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
+				proxy.Start();
+				ArrayList seen = new ArrayList();
+				new Thread(() =>
+				{
+					while (true)
+						using (TcpClient connection = proxy.AcceptTcpClient())
+						{
+							StreamReader request = new StreamReader(connection.GetStream(), Encoding.ASCII);
+							string url = request.ReadLine().Split(' ')[1], auth = null, status = "407 Proxy Authentication Required\r\nProxy-Authenticate: Basic realm=\"proxy\"";
+							char[] body = new char[0];
+							for (string header; (header = request.ReadLine()) != "";)
+								if (header.StartsWith("Proxy-Authorization: Basic "))
+									auth = Encoding.ASCII.GetString(Convert.FromBase64String(header.Substring(27)));
+								else if (header.StartsWith("Content-Length: "))
+									body = new char[int.Parse(header.Substring(16))];
+							request.ReadBlock(body, 0, body.Length);
+							byte[] answer = new byte[0];
+							if (auth != null)
+							{
+								seen.Add(auth);
+								answer = new WebClient().UploadData(url.Replace("selte.proxied", "127.0.0.1"), Encoding.ASCII.GetBytes(body));
+								status = "200 OK";
+							}
+							byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Length: " + answer.Length + "\r\nConnection: close\r\n\r\n");
+							connection.GetStream().Write(head, 0, head.Length);
+							connection.GetStream().Write(answer, 0, answer.Length);
+						}
+				}) { IsBackground = true }.Start();
+				// Mono's default proxy is read from http_proxy for each request.
+				string machine = Environment.GetEnvironmentVariable("http_proxy");
+				Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + ((IPEndPoint) proxy.LocalEndpoint).Port + "/");
+
+				// The first request brings up the prompt; the credentials typed in it go with this one and the next.
+				MainWindowHarness.OnDialog<ProxyAuth>(prompt =>
+				{
+					MainWindowHarness.Get<TextBox>(prompt, "userText").Text = "proxyuser";
+					MainWindowHarness.Get<TextBox>(prompt, "passwordText").Text = "proxypass";
+					((Button) prompt.AcceptButton).PerformClick();
+				});
+				MSUser user;
+				ResponseStatus ping = BelleTramunication.PingServer("SelteMex-W-W"), login = BelleTramunication.ValidateUser("SelteMex-W-W", "alice@example.com", "alice1", out user);
+				Environment.SetEnvironmentVariable("http_proxy", machine);
+				Assert.Equal(new object[] { ResponseStatus.SUCCESS, ResponseStatus.SUCCESS, "alice" }, new object[] { ping, login, user.Alias });
+				Assert.Equal(new ArrayList { "proxyuser:proxypass", "proxyuser:proxypass" }, seen);
+			});
 		}
 	}
 }
