@@ -419,6 +419,10 @@ namespace SelteMex
 		{
 			if (this.Visible && myDataMan!=null)
 			{
+				// Shown with Show after a refused login and hidden since, the form is still one of
+				// Mono's open forms, and Mono's ShowDialog disables every open form, this one too.
+				this.Enabled = true;
+
 				// Offline, the login cannot be validated, so it is disabled unless opened with
 				// explicit credentials.
 				if (myDataMan.ReachedServer || ignoreNetStatus)
