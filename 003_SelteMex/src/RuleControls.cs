@@ -559,8 +559,6 @@ namespace SelteMex
 			}
 			
 			
-			dialogOwner = -1;
-
 			if( ruleType == RuleType.AlbumRule			|| 
 				ruleType == RuleType.AlbumSimilarRule	||
 				ruleType == RuleType.ArtistRule		||
@@ -572,6 +570,9 @@ namespace SelteMex
 				{
 					if(control.ruleValueText.Text.Length > 0)
 					{
+						// Only a popup open for another row is hidden. Hiding and showing it again here
+						// would make a choice (which sets this text, then hides the popup) a Show just
+						// before a Hide, which under Mono with a window manager leaves it drawn.
 						if(dialogOwner != id)
 						{
 							ruleDialog.Hide();

@@ -162,6 +162,7 @@ namespace SelteMex
 			this.musicListView.Size = new System.Drawing.Size(384, 248);
 			this.musicListView.TabIndex = 9;
 			this.musicListView.ItemActivate += new System.EventHandler(this.musicListView_ItemActivate);
+			this.musicListView.GotFocus += new System.EventHandler(this.RuleDialog_Activated);
 			// 
 			// timer1
 			// 
@@ -567,6 +568,8 @@ namespace SelteMex
 
 		private void RuleDialog_Activated(object sender, System.EventArgs e)
 		{
+			// This also runs when the list gets the focus, because under Mono Focus() on this form
+			// (Down in the rule's text box) gives the list the focus without activating the form.
 			if (musicListView.Items.Count > 0)
 			{
 				musicListView.Focus();
