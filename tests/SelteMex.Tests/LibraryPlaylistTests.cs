@@ -194,6 +194,45 @@ namespace SelteMex.Tests
 		}
 
 		[Fact]
+		public void ATrackRuleTakesItsTrackFromTheSuggestionsUnderTheBoxAndGetsItsTracks()
+		{
+			client.Run(() =>
+			{
+				using (MainWindowHarness w = Start())
+				{
+					// The player plays its library, not a playlist the builder would offer to load;
+					// the builder offers to build the unbuilt library and opens.
+					RemotedPlayer().PlayPlaylist("All Music");
+					Assert.True(MainWindowHarness.Pump(() => w.Data.CurrentTrack != null && w.Data.CurrentTrack.Source == PlaySource.LIBRARY));
+					ArrayList prompts = Answer(DialogResult.OK, DialogResult.OK);
+					w.Click("PlayListBuilderMenuItem");
+					PlayListBuilder builder = Application.OpenForms.OfType<PlayListBuilder>().Single();
+					RuleControls rules = MainWindowHarness.Get<RuleControls>(builder, "ruleControls");
+					TextBox box = rules[0].ruleValueText;
+					Assert.True(MainWindowHarness.Pump(() => prompts.Count == 2));
+
+					// Typing part of a track name into the "Tracks named" row lists the matching
+					// tracks under the box; Down moves into the list and Enter takes the first one.
+					foreach (char c in "Sa")
+						box.AppendText(c.ToString());
+					ListView list = MainWindowHarness.Get<ListView>(rules.UserRuleDialog, "musicListView");
+					Assert.True(MainWindowHarness.Pump(() => rules.UserRuleDialog.Visible && list.Items.Count == 1, 5));
+					Call(box, "OnKeyDown", new KeyEventArgs(Keys.Down));
+					// Enter, pressed in the list, reaches it as a key-down message (WM_KEYDOWN).
+					Message enter = Message.Create(list.Handle, 0x100, (IntPtr) Keys.Enter, IntPtr.Zero);
+					list.PreProcessMessage(ref enter);
+					Assert.Equal(new object[] { "Salt and Paper", 112L, false }, new object[] { box.Text, Convert.ToInt64(box.Tag), rules.UserRuleDialog.Visible });
+
+					// Get Tracks sends the track rule and lists the track the service gives back.
+					Button search = MainWindowHarness.Get<Button>(builder, "searchButton");
+					search.PerformClick();
+					Assert.True(MainWindowHarness.Pump(() => search.Enabled));
+					Assert.Equal("Salt and Paper The Paper Lanterns", Rows(MainWindowHarness.Get<MagicBox>(builder, "trackBox")));
+				}
+			});
+		}
+
+		[Fact]
 		public void TheTagCloudsTagsGiveTracksForAPlaylistInThePlayerOnThePhoneAndUploaded()
 		{
 			client.Run(() =>
