@@ -184,11 +184,13 @@ namespace WelriRia {
         /// Runs every flag update inside one transaction; an empty list still opens and ends one.
         /// </summary>
         public static void PersistFlags(DataBase db, ArrayList dataItems) {
-            MSItem.Persist(db, "BEGIN TRANSACTION");
-            foreach(MSDataItem item in dataItems) {
-                item.PersistFlags(db);
+            lock (persistLockObj) {
+                MSItem.Persist(db, "BEGIN TRANSACTION");
+                foreach(MSDataItem item in dataItems) {
+                    item.PersistFlags(db);
+                }
+                MSItem.Persist(db, "END TRANSACTION");
             }
-            MSItem.Persist(db, "END TRANSACTION");
         }
     }
 }

@@ -16,7 +16,9 @@ namespace WelriRia
 		public const int NULL_ID = -1;
 		static private Regex objAlphaNumericPattern = new Regex("[^a-zA-Z0-9]");
 
-		private static object persistLockObj = new object();
+		// Held by every write, and through a transaction of several writes, so that no writer waits
+		// on the database for a transaction while holding it.
+		protected static object persistLockObj = new object();
 		
 		public const string TEST_MODE_VALUE = "MS_TEST_DATA";
 		

@@ -635,8 +635,9 @@ namespace WelriRia {
 		/// Constraint violations on single inserts are ignored.
 		/// </summary>
 		public static void UnsafeInsertTracks(DataBase db, ArrayList tracks) {
-			// Every insert runs in one transaction; any error other than code 19 leaves the loop
-			// before END TRANSACTION runs.
+			// Every insert runs in one transaction, under the write lock; any error other than code
+			// 19 leaves the loop before END TRANSACTION runs.
+			lock (persistLockObj) {
 			MSItem.Persist(db, "BEGIN TRANSACTION");
 			
 			foreach (MSTrack track in tracks) { 
@@ -661,6 +662,7 @@ namespace WelriRia {
 				}
 			
 			MSItem.Persist(db, "END TRANSACTION");
+			}
 		}
 		
 		#endregion STATIC METHODS

@@ -88,6 +88,45 @@ namespace SelteMex.Tests
 			service.Run(() => BuildLibrary(PlayerType.ITUNES, "SelteMex-W-I"));
 		}
 
+		[Fact]
+		public void ATrackStoredWhileTheBuildStoresItsNewTracksWaitsForThemInsteadOfStoppingThem()
+		{
+			service.Run(() =>
+			{
+				string file = Path.Combine(Path.GetTempPath(), "SelteMexLib-" + Guid.NewGuid());
+				SelroTraImpl library = new SelroTraImpl(file, "alice@example.com", "alice1", "SelteMex-W-W");
+				// Another connection holds the file, so the build's block of new tracks waits inside its
+				// transaction; meanwhile a played track is stored, and then the file is let go.
+				DataBase hold = new DataBase(file);
+				hold.ExecuteNonQuery("BEGIN IMMEDIATE", 10, 1);
+				ArrayList block = new ArrayList();
+				for (int i = 0; i < 300; i++)
+					block.Add(Track("Track " + i));
+				Thread build = new Thread(() => MSTrack.UnsafeInsertTracks(new DataBase(file), block)) { IsBackground = true };
+				build.Start();
+				Thread.Sleep(300);
+				Thread play = new Thread(() => Track("Played").Persist(new DataBase(file))) { IsBackground = true };
+				play.Start();
+				Thread.Sleep(300);
+				hold.ExecuteNonQuery("ROLLBACK", 10, 1);
+				hold.Close();
+				Assert.True(build.Join(60000) && play.Join(60000), "stored");
+				Assert.Equal(301, library.GetTrackCount(library.DataBase));
+				library.destroy();
+				File.Delete(file);
+			});
+		}
+
+		private static MSTrack Track(string name)
+		{
+			MSTrack track = new MSTrack();
+			track.Artist.LocalName = "The Paper Lanterns";
+			track.Name = track.LocalName = name;
+			track.File.Name = "/music/" + name + ".mp3";
+			track.Valid = true;
+			return track;
+		}
+
 		/// <summary>Builds the library as the program does, against the web service stand-in, and reads it back.</summary>
 		private static void BuildLibrary(PlayerType type, string app)
 		{
