@@ -433,7 +433,16 @@ namespace SelteMex
                                                                         // The track is stored locally even when the server
                                                                         // add fails; OnServer records the outcome.
                                                                         libTrack.OnServer = (response == ResponseStatus.SUCCESS);
-                                                                        libTrack.Persist(db);
+                                                                        // Another resolution of the same file (the track's
+                                                                        // info and the playlist's are asked for at once) may
+                                                                        // have stored it meanwhile: that constraint violation
+                                                                        // (code 19) is skipped, as in the build.
+                                                                        try {
+                                                                                libTrack.Persist(db);
+                                                                        } catch (SQLiteException e) {
+                                                                                if (e.ErrorCode != SQLiteErrorCode.Constraint)
+                                                                                        throw;
+                                                                        }
                                                                 }
                                                         }
                                                 }
