@@ -360,22 +360,23 @@ namespace SelteMex.Tests
 		}
 
 		/// <summary>
-		/// Answers the next message boxes in turn. The lines of each one that its label has room for go
-		/// into the list.
+		/// Answers the next message boxes in turn, each once, the newest first. The lines of each one
+		/// that its label has room for go into the list.
 		/// </summary>
 		private static ArrayList Answer(params DialogResult[] answers)
 		{
-			ArrayList texts = new ArrayList();
+			ArrayList texts = new ArrayList(), answered = new ArrayList();
 			Action next = null;
 			next = () => MainWindowHarness.OnDialog<borderlessMessageBox>(box =>
 			{
 				Label label = MainWindowHarness.Get<Label>(box, "messageLabel");
 				int lines = label.Height / TextRenderer.MeasureText("X", label.Font).Height;
 				texts.Add(string.Join("\n", label.Text.Split('\n').Take(lines)));
+				answered.Add(box);
 				box.DialogResult = answers[texts.Count - 1];
 				if (texts.Count < answers.Length)
 					next();
-			});
+			}, box => !answered.Contains(box));
 			next();
 			return texts;
 		}

@@ -17,6 +17,8 @@ namespace SelteMex.Tests
 	{
 		public readonly SelteMexMain Form;
 		private static readonly System.Collections.ArrayList timers = new System.Collections.ArrayList();
+		private readonly System.Windows.Forms.Timer watchdog = new System.Windows.Forms.Timer { Interval = 30000 };
+		private System.Collections.ArrayList modal = new System.Collections.ArrayList();
 
 		/// <summary>
 		/// Fresh settings (the old file deleted) with the players as the registry has them, so only
@@ -42,10 +44,23 @@ namespace SelteMex.Tests
 
 		/// <summary>
 		/// Saves the settings, constructs the main window (any first-run dialog is answered through
-		/// OnDialog set up beforehand) and shows it as Application.Run would.
+		/// OnDialog set up beforehand) and shows it as Application.Run would. A modal window that
+		/// nothing answers is cancelled after 30 to 60 seconds, so that a failing test ends.
 		/// </summary>
 		public MainWindowHarness(SelteMexSettings settings)
 		{
+			watchdog.Tick += delegate
+			{
+				System.Collections.ArrayList open = new System.Collections.ArrayList();
+				foreach (Form f in Application.OpenForms)
+					if (f.Modal && f.Visible)
+						open.Add(f);
+				foreach (Form f in open)
+					if (modal.Contains(f))
+						f.DialogResult = DialogResult.Cancel;
+				modal = open;
+			};
+			watchdog.Start();
 			settings.Save();
 			Form = new SelteMexMain();
 			if (!Get<bool>(Form, "closeFlag"))
@@ -91,29 +106,33 @@ namespace SelteMex.Tests
 		}
 
 		/// <summary>
-		/// Once a visible form of type T opens (also a modal one, whose own loop runs the timer), the
-		/// action gets it, once.
+		/// Once a visible form of type T (for which which holds, if given) opens (also a modal one,
+		/// whose own loop runs the timer), the action gets it, once; of several, the newest.
 		/// </summary>
-		public static void OnDialog<T>(Action<T> action) where T : Form
+		public static void OnDialog<T>(Action<T> action, Func<T, bool> which = null) where T : Form
 		{
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
 			timer.Tick += delegate
 			{
+				T found = null;
 				foreach (Form f in Application.OpenForms)
+					if (f is T && f.Visible && (which == null || which((T) f)))
+						found = (T) f;
+				if (found != null)
 				{
-					if (f is T && f.Visible)
-					{
-						timer.Stop();
-						action((T) f);
-						return;
-					}
+					timer.Stop();
+					action(found);
 				}
 			};
 			timers.Add(timer);
 			timer.Start();
 		}
 
-		/// <summary>Exits through the tray menu, as the user does, unless the window has closed already.</summary>
+		/// <summary>
+		/// Exits through the tray menu, as the user does, unless the window has closed already, and
+		/// then disposes the windows left open, which the end of the program would take away (with
+		/// their timers, such as a rule's suggestion list's).
+		/// </summary>
 		public void Dispose()
 		{
 			foreach (System.Windows.Forms.Timer timer in timers)
@@ -124,6 +143,9 @@ namespace SelteMex.Tests
 			if (!Form.IsDisposed)
 				Click("exitMenuItem");
 			Pump(() => Form.IsDisposed, 10);
+			foreach (Form f in new System.Collections.ArrayList(Application.OpenForms))
+				f.Dispose();
+			watchdog.Dispose();
 		}
 	}
 }
