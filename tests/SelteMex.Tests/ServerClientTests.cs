@@ -340,34 +340,49 @@ namespace SelteMex.Tests
 			client.Run(() =>
 			{
 				// The proxy answers 407 to a request without credentials and sends the others on to the web service stand-in.
+				// Like most proxies it keeps a connection open for the client's next request: Mono may send the request
+				// again with the credentials on the connection that brought the 407, which fails if the proxy closed it.
 				TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
 				proxy.Start();
 				ArrayList seen = new ArrayList();
 				new Thread(() =>
 				{
 					while (true)
-						using (TcpClient connection = proxy.AcceptTcpClient())
+					{
+						TcpClient connection = proxy.AcceptTcpClient();
+						new Thread(() =>
 						{
-							StreamReader request = new StreamReader(connection.GetStream(), Encoding.ASCII);
-							string url = request.ReadLine().Split(' ')[1], auth = null, status = "407 Proxy Authentication Required\r\nProxy-Authenticate: Basic realm=\"proxy\"";
-							char[] body = new char[0];
-							for (string header; (header = request.ReadLine()) != "";)
-								if (header.StartsWith("Proxy-Authorization: Basic "))
-									auth = Encoding.ASCII.GetString(Convert.FromBase64String(header.Substring(27)));
-								else if (header.StartsWith("Content-Length: "))
-									body = new char[int.Parse(header.Substring(16))];
-							request.ReadBlock(body, 0, body.Length);
-							byte[] answer = new byte[0];
-							if (auth != null)
+							try
 							{
-								seen.Add(auth);
-								answer = new WebClient().UploadData(url.Replace("selte.proxied", "127.0.0.1"), Encoding.ASCII.GetBytes(body));
-								status = "200 OK";
+								StreamReader request = new StreamReader(connection.GetStream(), Encoding.ASCII);
+								for (string line; (line = request.ReadLine()) != null;)
+								{
+									string url = line.Split(' ')[1], auth = null, status = "407 Proxy Authentication Required\r\nProxy-Authenticate: Basic realm=\"proxy\"";
+									char[] body = new char[0];
+									for (string header; (header = request.ReadLine()) != "";)
+										if (header.StartsWith("Proxy-Authorization: Basic "))
+											auth = Encoding.ASCII.GetString(Convert.FromBase64String(header.Substring(27)));
+										else if (header.StartsWith("Content-Length: "))
+											body = new char[int.Parse(header.Substring(16))];
+									request.ReadBlock(body, 0, body.Length);
+									byte[] answer = new byte[0];
+									if (auth != null)
+									{
+										seen.Add(auth);
+										answer = new WebClient().UploadData(url.Replace("selte.proxied", "127.0.0.1"), Encoding.ASCII.GetBytes(body));
+										status = "200 OK";
+									}
+									byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Length: " + answer.Length + "\r\n\r\n");
+									connection.GetStream().Write(head, 0, head.Length);
+									connection.GetStream().Write(answer, 0, answer.Length);
+								}
 							}
-							byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Length: " + answer.Length + "\r\nConnection: close\r\n\r\n");
-							connection.GetStream().Write(head, 0, head.Length);
-							connection.GetStream().Write(answer, 0, answer.Length);
-						}
+							catch (IOException)
+							{
+							}
+							connection.Close();
+						}) { IsBackground = true }.Start();
+					}
 				}) { IsBackground = true }.Start();
 				// Mono's default proxy is read from http_proxy for each request.
 				string machine = Environment.GetEnvironmentVariable("http_proxy");
