@@ -106,7 +106,7 @@ namespace SelteMex.Tests
 		}
 
 		/// <summary>
-		/// Once a visible form of type T (for which which holds, if given) opens (also a modal one,
+		/// Once a visible form of type T (one that which accepts, if given) opens (also a modal one,
 		/// whose own loop runs the timer), the action gets it, once; of several, the newest.
 		/// </summary>
 		public static void OnDialog<T>(Action<T> action, Func<T, bool> which = null) where T : Form
