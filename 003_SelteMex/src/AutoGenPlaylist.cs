@@ -230,12 +230,14 @@ namespace SelteMex
             bool retVal = (status == CommandStatus.SUCCESS) && (lists != null);
             if (lists != null)
             {
+                int plistIndex = 0;
                 foreach (ArrayList track_list in lists)
                 {
-                    // Each playlist is named by the current time to the second, so two lists
-                    // created within the same second get the same name, e.g. "SelteMex Auto
-                    // 2024-01-05 9:07:03".
-                    retVal = myController.CreatePlaylist(track_list, "SelteMex Auto " + DateTime.Now.ToString("yyyy-MM-dd H:mm:ss"));
+                    // Each playlist is named by the current time to the second plus its position
+                    // in this batch, so lists created within the same second get distinct names,
+                    // e.g. "SelteMex Auto 2024-01-05 9:07:03 1".
+                    plistIndex++;
+                    retVal = myController.CreatePlaylist(track_list, "SelteMex Auto " + DateTime.Now.ToString("yyyy-MM-dd H:mm:ss") + " " + plistIndex);
                     // Stops at the first failure; playlists already created are kept and the form
                     // reopens for another try.
                     if (!retVal) { break; }
