@@ -800,7 +800,7 @@ namespace SelteMex
 						chatPic.Tag= contactUser.MessengerId;
 						// The AIM tooltip includes the screen name. Other messenger types keep
 						// only the plain chat text in fullchat.
-						if(chatPic.Tag.ToString()!=null && chatPic.Tag.ToString()!="")
+						if(chatPic.Tag!=null && chatPic.Tag.ToString()!="")
 						{
 							if(contactUser.MessengerClient==MSContact.MessengerType.AIM)
 							{
@@ -922,7 +922,7 @@ namespace SelteMex
 			}else if(this.maxHeight!=this.oldMaxHeight)
 			{
 				this.oldMaxHeight=this.maxHeight;
-				if(IsExpanded)
+				if(IsExpanded && MaxHeightChangedEvent!=null)
 				{
 				this.MaxHeightChangedEvent(this,new EventArgs());
 				}
@@ -971,7 +971,7 @@ namespace SelteMex
 			}else if(this.maxHeight!=this.oldMaxHeight)
 			{
 				this.oldMaxHeight=this.maxHeight;
-				if(IsExpanded)
+				if(IsExpanded && MaxHeightChangedEvent!=null)
 				{
 					this.MaxHeightChangedEvent(this,new EventArgs());
 				}
@@ -1019,7 +1019,7 @@ namespace SelteMex
 			{
 				
 				this.oldMaxHeight=this.maxHeight;
-				if(IsExpanded)
+				if(IsExpanded && MaxHeightChangedEvent!=null)
 				{
 					this.MaxHeightChangedEvent(this,new EventArgs());
 				}
