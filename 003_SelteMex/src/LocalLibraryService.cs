@@ -564,7 +564,7 @@ namespace SelteMex
                                                 tag.Valid = true;
                                                 tag.ContentURI =
                                                         myDataMan.URLs.DetailTagUrl +
-                                                                tag.Name;
+                                                                tag.Name.Replace(' ','+');
                                                 tag.Track_MsId = track.MsId;
                                                 tag.Updated =
                                                         MSItem.GetMillisSinceEpoch();
