@@ -465,7 +465,7 @@ namespace SelteMex
                 left = 0;
             else
             {
-                if (colLeft[colIndex] != 0)
+                if (colIndex < colLeft.Length && colLeft[colIndex] != 0)
                     left = colLeft[colIndex];
                 else
                 {
@@ -645,6 +645,8 @@ namespace SelteMex
             else
                 mRow.BackColor = oddColor;
 
+            if (index <= selectedIndex)
+                selectedIndex++;
             if (showSelection == true)
                 if (index == selectedIndex)
                     mRow.BackColor = selectedColor;
@@ -873,6 +875,8 @@ namespace SelteMex
             panel1.Controls.Remove(row);
             panel1.ResumeLayout();
             int rowIndex = GetRowFromRowTag(row.Tag.ToString());
+            if (rowIndex < selectedIndex)
+                selectedIndex--;
             AdjustLocations(rowIndex);
             panel1.Refresh();
 
@@ -894,6 +898,8 @@ namespace SelteMex
             MagicRow mRow = items[index];
             RemoveHandlers(mRow);
             items.RemoveAt(index);
+            if (index < selectedIndex)
+                selectedIndex--;
             panel1.SuspendLayout();
             panel1.Controls.Remove(mRow);
             panel1.ResumeLayout();
@@ -997,6 +1003,7 @@ namespace SelteMex
                 items.RemoveAt(i);
             }
             items.Clear();
+            selectedIndex = -1;
             panel1.Height = minHeight;
             actualHeight = minHeight;
             if (scrollbarAlwaysVisible)
@@ -1243,19 +1250,24 @@ namespace SelteMex
             ce.Y = y;
             string tagString = (string)((Control)sender).Tag;
             ce.Row = GetRow(tagString);
-            // The row is recorded as selected on every button release. The click, mouse-up and
-            // selection events are raised only for the left button.
+            // The row is recorded as selected on every button release. The selection, click and
+            // mouse-up events are raised only for the left button, the selection first, so that
+            // rows a click handler moves or removes keep the selection where it then belongs.
+            int previousIndex = this.selectedIndex;
             this.selectedIndex = ce.Row;
             ce.Col = GetColumn(tagString);
 
             if (e.Button == MouseButtons.Left)
             {
+                if (SelectedIndexChanged != null)
+                {
+                    this.selectedIndex = previousIndex;
+                    SelectedIndexChanged(this, ce);
+                }
                 if (ColumnClick != null)
                     ColumnClick(this, ce);
                 if (ColumnMouseUp != null)
                     ColumnMouseUp(this, ce);
-                if (SelectedIndexChanged != null)
-                    SelectedIndexChanged(this, ce);
             }
         }
 
@@ -1327,7 +1339,7 @@ namespace SelteMex
 
         /// <summary>
         /// When showSelection is on, the newly selected row gets the selection colour. The previous
-        /// row goes back to its parity colour, counted from 1.
+        /// row, when another, goes back to its parity colour, counted from 1.
         /// </summary>
         private void MagicBox_SelectedIndexChanged(object sender, ColumnEventArgs ce)
         {
@@ -1341,7 +1353,7 @@ namespace SelteMex
                     mRow.BackColor = this.selectedColor;
                     mRow.Invalidate();
                 }
-                if (oldSelectedIndex > -1 && oldSelectedIndex < items.Count)
+                if (oldSelectedIndex > -1 && oldSelectedIndex < items.Count && oldSelectedIndex != selectedIndex)
                 {
                     MagicRow mRow = items[oldSelectedIndex];
                     if ((oldSelectedIndex + 1) % 2 == 0)
