@@ -58,7 +58,7 @@ namespace SelteMex
             }
 
             //if there's a song playing, fire the event to that effect.
-            MSPlayedTrack ct = playerInterop.CurrentTrack();
+            MSPlayedTrack ct = CurrentTrack();
             if (ct != null)
             {
                 // Playing is raised before paused so listeners see the same order as a live play
