@@ -282,9 +282,7 @@ namespace SelteMex
 			// also an index into artists; SelectedArtist and selectButton_Click rely on this.
 			foreach(SelroTra.ArtistSummaryInfo artDetails in artists)
 			{
-				artistStruct.artistId = artDetails.ArtistId;
-				artistStruct.artistName = artDetails.ArtistName;
-				ListViewItem lvItem = new ListViewItem(artistStruct.artistName);
+				ListViewItem lvItem = new ListViewItem(artDetails.ArtistName);
 				musicListView.Items.Add(lvItem);
 			}
 		}
@@ -339,12 +337,8 @@ namespace SelteMex
 			albums = PlayListBuilder.library.GetAlbumSummaryInfo(searchString, false);
 			foreach(SelroTra.AlbumSummaryInfo albumInfo in albums)
 			{
-				albumStruct.albumId = albumInfo.AlbumId;
-				albumStruct.albumName = albumInfo.AlbumName;
-				albumStruct.artistId = albumInfo.ArtistId;
-				albumStruct.artistName = albumInfo.ArtistName;
-				ListViewItem lvItem = new ListViewItem(albumStruct.albumName);
-				lvItem.SubItems.Add(albumStruct.artistName);
+				ListViewItem lvItem = new ListViewItem(albumInfo.AlbumName);
+				lvItem.SubItems.Add(albumInfo.ArtistName);
 				musicListView.Items.Add(lvItem);
 			}
 		}
@@ -373,15 +367,9 @@ namespace SelteMex
 			tracks = PlayListBuilder.library.GetTrackSummaryInfo(searchString, false);
 			foreach(SelroTra.TrackSummaryInfo trackInfo in tracks)
 			{
-				trackStruct.trackId = trackInfo.TrackId;
-				trackStruct.trackName = trackInfo.TrackName;
-				trackStruct.albumId = trackInfo.AlbumId;
-				trackStruct.albumName = trackInfo.AlbumName;
-				trackStruct.artistId = trackInfo.ArtistId;
-				trackStruct.artistName = trackInfo.ArtistName;
-				ListViewItem lvItem = new ListViewItem(trackStruct.trackName);
-				lvItem.SubItems.Add(trackStruct.artistName);
-				lvItem.SubItems.Add(trackStruct.albumName);
+				ListViewItem lvItem = new ListViewItem(trackInfo.TrackName);
+				lvItem.SubItems.Add(trackInfo.ArtistName);
+				lvItem.SubItems.Add(trackInfo.AlbumName);
 				musicListView.Items.Add(lvItem);
 			}
 		}
@@ -545,8 +533,8 @@ namespace SelteMex
 				switch(ruleType)
 				{
 					case "album":
-						// Writes back the last values held in the cached struct, which the Load
-						// and Select code overwrite.
+						// Writes back the last values held in the cached struct, which the Select
+						// code overwrites.
 						myOwner.Text = albumStruct.albumName;
 						myOwner.Tag = albumStruct.albumId;
 						break;
