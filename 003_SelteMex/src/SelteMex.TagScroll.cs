@@ -24,6 +24,7 @@ namespace SelteMex
 						
 			tmr = new System.Timers.Timer();
 			tmr.Interval = 45;
+			tmr.SynchronizingObject = this;
 			tmr.Elapsed += new System.Timers.ElapsedEventHandler(tmr_Elapsed);
 			
 			this.MouseEnter += new EventHandler(TagScroll_MouseEnter);
