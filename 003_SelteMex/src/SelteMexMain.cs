@@ -914,6 +914,10 @@ namespace SelteMex
         /// The same queue is used here. Nothing happens once it is empty.
         /// </summary>
         private void contactMessageAlert_Closed(object sender,System.EventArgs e) {
+            this.contactMessageAlert = new AlertPopup();
+            this.contactMessageAlert.Visible = false;
+            this.contactMessageAlert.InitControl(myDataMan, myController);
+            this.contactMessageAlert.Closed += new System.EventHandler(contactMessageAlert_Closed);
             // if we've got more pending requests to display, do so now
             if(this.contactsWithMessages.Count > 0) {
 				MSContact c = (MSContact)this.contactsWithMessages[0];
