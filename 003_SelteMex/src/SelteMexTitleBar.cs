@@ -60,7 +60,7 @@ namespace SelteMex
 				MinimizeBtn.Visible = value; 
 				// The button panel is hidden only when both buttons are hidden, so its 40 pixel
 				// strip is freed for the title.
-				ButtonPanel.Visible = MinimizeBtn.Visible || CloseBtn.Visible;
+				ButtonPanel.Visible = showMinimize || showClose;
 			}
 		}
 
@@ -74,7 +74,7 @@ namespace SelteMex
 			{
 				showClose = value; 
 				CloseBtn.Visible = value; 
-				ButtonPanel.Visible = MinimizeBtn.Visible || CloseBtn.Visible;
+				ButtonPanel.Visible = showMinimize || showClose;
 			}
 		}
 
