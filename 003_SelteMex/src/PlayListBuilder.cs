@@ -1493,7 +1493,8 @@ namespace SelteMex
 			{
 				return;
 			}
-			else if (rowPos >= trackBox.Count)
+			// The message rows shown when no tracks were found have one column and no track.
+			else if (rowPos >= ruleTracks.Count)
 			{
 				return;
 			}

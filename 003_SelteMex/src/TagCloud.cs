@@ -1298,10 +1298,10 @@ namespace SelteMex
 			{
 				return;
 			}
-			// The index may be past the last row, for example on a message row shown when no
+			// The index may be past the last track, for example on a message row shown when no
 			// tracks were found. Those rows have a single column, so the Cols[2] lookup below must
 			// not run for them.
-			if(row >= trackBox.Count)
+			if(row >= tagTracks.Count)
 			{
 				return;
 			}
