@@ -105,9 +105,8 @@ namespace SelteMex
 			MSTrack track = new MSTrack();
 			track.MsId = trackId;
 
-			// trackId is set again here from the current track, replacing the value passed in.
-			this.trackId = data.CurrentTrack.MsId;
-			if(data.CurrentTrack.PersonalTags != null)
+			// The current track's tags are only used when it is the track passed in.
+			if(data.CurrentTrack.MsId == trackId && data.CurrentTrack.PersonalTags != null)
 			{
 				currentTags = new ArrayList(data.CurrentTrack.PersonalTags);
 			}else{
