@@ -221,28 +221,28 @@ namespace SelteMex
                         e.Graphics.DrawString(this.text, this.Font, foreBrush, new Point(base.ClientRectangle.Left, base.ClientRectangle.Top));
                         break;
                     case ContentAlignment.TopCenter:
-                        e.Graphics.DrawString(this.text, this.Font, foreBrush, new Point(base.ClientRectangle.Left + (base.ClientRectangle.Width - Size.Width)/2, base.ClientRectangle.Top));
+                        e.Graphics.DrawString(this.text, this.Font, foreBrush, new Point(base.ClientRectangle.Left + (int)((base.ClientRectangle.Width - textSize.Width)/2), base.ClientRectangle.Top));
                         break;
                     case ContentAlignment.TopRight:
-                        e.Graphics.DrawString(this.text, this.Font, foreBrush, new Point(base.ClientRectangle.Left + (base.ClientRectangle.Width - Size.Width), base.ClientRectangle.Top));
+                        e.Graphics.DrawString(this.text, this.Font, foreBrush, new Point(base.ClientRectangle.Left + (int)(base.ClientRectangle.Width - textSize.Width), base.ClientRectangle.Top));
                         break;
                     case ContentAlignment.MiddleLeft:
                         e.Graphics.DrawString(this.text, this.Font, foreBrush, new Point(base.ClientRectangle.Left, base.ClientRectangle.Top + (int)((base.ClientRectangle.Height - textSize.Height)/2)));
                         break;
                     case ContentAlignment.MiddleCenter:
-                        e.Graphics.DrawString(this.text, this.Font, foreBrush, new Point(base.ClientRectangle.Left + (base.ClientRectangle.Width - Size.Width)/2, base.ClientRectangle.Top + (int)((base.ClientRectangle.Height - textSize.Height)/2)));
+                        e.Graphics.DrawString(this.text, this.Font, foreBrush, new Point(base.ClientRectangle.Left + (int)((base.ClientRectangle.Width - textSize.Width)/2), base.ClientRectangle.Top + (int)((base.ClientRectangle.Height - textSize.Height)/2)));
                         break;
                     case ContentAlignment.MiddleRight:
-                        e.Graphics.DrawString(this.text, this.Font, foreBrush, new Point(base.ClientRectangle.Left + (base.ClientRectangle.Width - Size.Width), base.ClientRectangle.Top + (int)((base.ClientRectangle.Height - textSize.Height)/2)));
+                        e.Graphics.DrawString(this.text, this.Font, foreBrush, new Point(base.ClientRectangle.Left + (int)(base.ClientRectangle.Width - textSize.Width), base.ClientRectangle.Top + (int)((base.ClientRectangle.Height - textSize.Height)/2)));
                         break;
                     case ContentAlignment.BottomLeft:
                         e.Graphics.DrawString(this.text, this.Font, foreBrush, new Point(base.ClientRectangle.Left, base.ClientRectangle.Top + (int)(base.ClientRectangle.Height - textSize.Height)));
                         break;
                     case ContentAlignment.BottomCenter:
-                        e.Graphics.DrawString(this.text, this.Font, foreBrush, new Point(base.ClientRectangle.Left + (base.ClientRectangle.Width - Size.Width)/2, base.ClientRectangle.Top + (int)(base.ClientRectangle.Height - textSize.Height)));
+                        e.Graphics.DrawString(this.text, this.Font, foreBrush, new Point(base.ClientRectangle.Left + (int)((base.ClientRectangle.Width - textSize.Width)/2), base.ClientRectangle.Top + (int)(base.ClientRectangle.Height - textSize.Height)));
                         break;
                     case ContentAlignment.BottomRight:
-                        e.Graphics.DrawString(this.text, this.Font, foreBrush, new Point(base.ClientRectangle.Left + (base.ClientRectangle.Width - Size.Width), base.ClientRectangle.Top + (int)(base.ClientRectangle.Height - textSize.Height)));
+                        e.Graphics.DrawString(this.text, this.Font, foreBrush, new Point(base.ClientRectangle.Left + (int)(base.ClientRectangle.Width - textSize.Width), base.ClientRectangle.Top + (int)(base.ClientRectangle.Height - textSize.Height)));
                         break;
                     default:
                         e.Graphics.DrawString(this.text, this.Font, foreBrush, new Point(0, base.ClientRectangle.Top));
