@@ -172,9 +172,9 @@ namespace SelteMex
                                 }
                             }
 
-                            // History gets the larger of the free slots and 4. For example,
-                            // numRecs 10 with 8 recs left gives max(2, 4) = 4.
-                            int desiredHist = Math.Max(numRecs - recs.Count, MAX_HISTORICAL_RECS);
+                            // History gets the larger of the free slots and 4, but no more than
+                            // numRecs. For example, numRecs 10 with 8 recs left gives max(2, 4) = 4.
+                            int desiredHist = Math.Min(Math.Max(numRecs - recs.Count, MAX_HISTORICAL_RECS), numRecs);
                             int numHistInserted = Math.Min(hist.Count, desiredHist);
 
                             if (hist.Count > desiredHist)
