@@ -996,6 +996,7 @@ namespace SelteMex
 					// Turning the button on needs addImage loaded, which the constructor does
 					// through LoadResources.
 					this.addNodePicture.Size = this.addImage.Size;
+					this.addNodePicture.Enabled = true;
 					this.addNodePicture.Visible = true;
 				} // end if
 				else
