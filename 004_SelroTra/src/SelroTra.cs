@@ -809,18 +809,17 @@ namespace SelroTra
 							!MSItem.hasContent(media.name))
 							continue;
 
-						PopulateTrackFromMedia(track, media);
 						try 
 						{
+							PopulateTrackFromMedia(track, media);
 							HandleTrack(db, track);
 						}
 						catch (System.Threading.ThreadAbortException ex)
 						{
 							MSLogger.info("Recieved ThreadAbortException [" + ex.Message + "]... exiting");
-							// Here the abort is logged and the event raised, but the loop
-							// continues to the next item.
-							if (CancelledBuilding != null)
-								CancelledBuilding();
+							// The abort is rethrown so the outer handler closes the database
+							// and raises CancelledBuilding.
+							throw;
 						}
 						catch (System.Exception ex)
 						{
