@@ -119,10 +119,9 @@ namespace SelroTra
 		                        if (track.Artist.isBlank() && track.Album.isBlank())
 		                        {
 		                            MSLogger.debug("Skipping Track with Primary key [" + track.PrimaryKey + "]: album and artist are blank");
-		                            continue;
+		                            if (i + 1 != db.DataTable.Rows.Count || tracksToResolve.Count == 0) continue;
 		                        }
-
-		                        tracksToResolve.Add(track);
+		                        else tracksToResolve.Add(track);
 
 		                        // only submit a block of tracks at a time...
 		                        if (tracksToResolve.Count < MAX_TRACKS_TO_RESOLVE && i + 1 != db.DataTable.Rows.Count) continue;
@@ -212,6 +211,10 @@ namespace SelroTra
 		        catch (ThreadInterruptedException tie)
 		        {
 		            MSLogger.info("Recieved ThreadInterruptedException [" + tie.Message + "]... exiting");
+		            if (FinishedUpdating != null)
+		            {
+		                FinishedUpdating();
+		            }
 		            return; // Die gracefully...
 		        }
 		        catch (Exception e)
@@ -298,10 +301,14 @@ namespace SelroTra
 
 			ArrayList tracksToAdd = new ArrayList(MAX_TRACKS_TO_RESOLVE);
 
+			// Read every row first, as persisting through db replaces its DataTable
+			ArrayList readyTracks = new ArrayList(db.DataTable.Rows.Count);
+			for (Int32 r = 0; r < db.DataTable.Rows.Count; r++) readyTracks.Add(new MSTrack(db.DataTable.Rows[r]));
+
 			// For each track
-			for (Int32 i = 0; i < db.DataTable.Rows.Count; i++)
+			for (Int32 i = 0; i < readyTracks.Count; i++)
 			{
-				MSTrack track = new MSTrack(db.DataTable.Rows[i]);
+				MSTrack track = (MSTrack)readyTracks[i];
 
 				if (track == null) continue;
 
@@ -309,7 +316,7 @@ namespace SelroTra
 
 				// Also fires on the last row so a partial final block is sent; a failed block is
 				// simply dropped until the next run.
-				if (i == db.DataTable.Rows.Count - 1 || tracksToAdd.Count >= MAX_TRACKS_TO_RESOLVE)
+				if (i == readyTracks.Count - 1 || tracksToAdd.Count >= MAX_TRACKS_TO_RESOLVE)
 				{
 					// Track contains an msid but not an on-server msid, so
 					ArrayList trackIds = new ArrayList(tracksToAdd.Count);
