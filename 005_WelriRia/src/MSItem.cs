@@ -378,15 +378,15 @@ namespace WelriRia
 
 			if (!(hasContent(this.Custom1)))
 			{
-				this.Custom1 = currentDbItem.Custom1;
+				this.custom1 = currentDbItem.custom1;
 			}
 			if (!(hasContent(this.Custom2)))
 			{
-				this.Custom2 = currentDbItem.Custom2;
+				this.custom2 = currentDbItem.custom2;
 			}
 			if (!(hasContent(this.Custom3)))
 			{
-				this.Custom3 = currentDbItem.Custom3;
+				this.custom3 = currentDbItem.custom3;
 			}
 		}
 		
@@ -406,11 +406,11 @@ namespace WelriRia
 			+ ","
 			+ this.Updated
 			+ ",'"
-			+ CleanDBString(this.Custom1)
+			+ this.Custom1
 			+ "','"
-			+ CleanDBString(this.Custom2)
+			+ this.Custom2
 			+ "','"
-			+ CleanDBString(this.Custom3)
+			+ this.Custom3
 			+ "'";
 			
 			return str;
@@ -421,11 +421,11 @@ namespace WelriRia
 			string str = "updated="
 			+ this.Updated
 			+ ",custom1='"
-			+ CleanDBString(this.Custom1)
+			+ this.Custom1
 			+ "',custom2='"
-			+ CleanDBString(this.Custom2)
+			+ this.Custom2
 			+ "',custom3='"
-			+ CleanDBString(this.Custom3)
+			+ this.Custom3
 			+ "'";
 			return str;
 		}
