@@ -19,7 +19,7 @@ namespace WelriRia {
 		// tag attributes
 		private int strength = -1;	// used for weighting, negative numbers are not strong, positive are strong
 		/// <summary>
-		/// The msId passed to the six-argument constructor is not stored here; this stays -1 unless
+		/// The msId passed to the six-argument constructor is stored here; otherwise this stays -1 unless
 		/// set through the property.
 		/// </summary>
 		private long msId = -1;
@@ -92,6 +92,8 @@ namespace WelriRia {
 		/// <param name="custom2">User attribute</param>
 		/// <param name="custom3">User attribute</param>
 		public MSPersonalTag(long msId, String name, Boolean valid, String custom1, String custom2, String custom3) : base(valid, tableName, primaryKeyName, custom1, custom2, custom3) {
+			this.msId = msId;
+			this.name = name;
 		}
 		
 		/// <summary>
