@@ -228,11 +228,11 @@ namespace WelriRia
         private static ArrayList processTrackListNode(XmlTextReader xmlReader)
         {
             ArrayList tracks = new ArrayList();
-            // The loop stops at end of file, at any empty element such as an empty track, or at
-            // the closing trackList tag.
+            // The loop stops at end of file, at an empty trackList element, or at the closing
+            // trackList tag.
             while (!xmlReader.EOF &&
                 !(xmlReader.NodeType == XmlNodeType.Element &&
-                xmlReader.IsEmptyElement)
+                xmlReader.IsEmptyElement && xmlReader.Name.Equals("trackList"))
                 && !(xmlReader.NodeType == XmlNodeType.EndElement && xmlReader.Name.Equals("trackList"))
                 )
             {
@@ -265,7 +265,7 @@ namespace WelriRia
             MSTrack track = new MSTrack(false);
             while (!xmlReader.EOF &&
                 !(xmlReader.NodeType == XmlNodeType.Element &&
-                xmlReader.IsEmptyElement)
+                xmlReader.IsEmptyElement && xmlReader.Name.Equals("track"))
                 && !(xmlReader.NodeType == XmlNodeType.EndElement && xmlReader.Name.Equals("track"))
                 )
             {
@@ -646,6 +646,9 @@ namespace WelriRia
             // Reading goes on up to the first end element, so a nested child element would end the
             // value early and leave its parent's end tag for the caller.
             string val = "";
+            if (xmlReader.IsEmptyElement) {
+                return val;
+            }
             while (!xmlReader.EOF
                 && xmlReader.NodeType != XmlNodeType.EndElement
                 ) {
@@ -689,9 +692,8 @@ namespace WelriRia
             str += "<location>" + location + "</location>";
             str += "<title>" + makeXmlSafe(track.Name) + "</title>";
             str += "<creator>" + makeXmlSafe(track.Artist.Name) + "</creator>";
-            // The image and page URLs are not escaped, so a URL that contains "&" gives XML that a
-            // strict parser will reject.
-            str += "<image>" + track.Image + "</image>";
+            // The image and page URLs are escaped like the other element text.
+            str += "<image>" + makeXmlSafe(track.Image ?? "") + "</image>";
             str += "<album>" + makeXmlSafe(track.Album.Name) + "</album>";
             str += "<duration>" + track.Duration + "</duration>";
             str += "<meta rel=\"http://www.musicstrands.com/pdj/xspfext/year\">" + track.Year + "</meta>";
@@ -700,9 +702,9 @@ namespace WelriRia
 
             str += "<extension application=\"http://www.musicstrands.com/pdj/xspgext/siteInfo\">";
             str += "<siteInfo>";
-            str += "<trackPage id=\"" + track.MsId + "\">" + track.ContentURI + "</trackPage>";
-            str += "<artistPage id=\"" + track.Artist.MsId + "\">" + track.Artist.ContentURI + "</artistPage>";
-            str += "<albumPage id=\"" + track.Album.MsId + "\">" + track.Album.ContentURI + "</albumPage>";
+            str += "<trackPage id=\"" + track.MsId + "\">" + makeXmlSafe(track.ContentURI ?? "") + "</trackPage>";
+            str += "<artistPage id=\"" + track.Artist.MsId + "\">" + makeXmlSafe(track.Artist.ContentURI ?? "") + "</artistPage>";
+            str += "<albumPage id=\"" + track.Album.MsId + "\">" + makeXmlSafe(track.Album.ContentURI ?? "") + "</albumPage>";
             str += "</siteInfo>";
             str += "</extension>";
 
