@@ -608,13 +608,13 @@ namespace WelriRia {
 			MSLogger.debug("Entering MSTrack.Get for table [" + TableName + "]");
 			String whereClause = "";
 			// A file name takes precedence; otherwise artist and album ids are combined, for
-			// example "fk_album= 7 AND artist_ms_id = 3".
+			// example "album_ms_id = 7 AND artist_ms_id = 3".
 			if(File.Name != null && File.Name != String.Empty) {
 				whereClause = "file_name = '" + CleanDBString(File.Name) + "'";
 			} else {
 				if(artist != null && artist.MsId != -1) whereClause = "artist_ms_id = " + artist.MsId;
-				// Filters album on fk_album, not album_ms_id.
-				if(album != null && album.MsId != -1) whereClause = " fk_album= " + album.MsId + (hasContent(whereClause) ? (" AND " + whereClause) : "");
+				// Filters album on album_ms_id.
+				if(album != null && album.MsId != -1) whereClause = " album_ms_id = " + album.MsId + (hasContent(whereClause) ? (" AND " + whereClause) : "");
 			}
 
 			DataBaseStatus status = base.Get(db, whereClause);
@@ -636,7 +636,7 @@ namespace WelriRia {
 		/// </summary>
 		public static void UnsafeInsertTracks(DataBase db, ArrayList tracks) {
 			// Every insert runs in one transaction, under the write lock; any error other than code
-			// 19 leaves the loop before END TRANSACTION runs.
+			// 19 rolls the transaction back and leaves the loop.
 			lock (persistLockObj) {
 			MSItem.Persist(db, "BEGIN TRANSACTION");
 			
@@ -657,6 +657,7 @@ namespace WelriRia {
 						// keeps its old PrimaryKey.
 						if(e.ErrorCode == (long)19) continue;
 						
+						MSItem.Persist(db, "ROLLBACK TRANSACTION");
 						throw e;
 					}
 				}
