@@ -87,10 +87,9 @@ public class SimpleTrackListResponse : OpenStrandsResponse
                     WelriRia.MSTrack currentRecTrack = ((WelriRia.MSTrack)tracks[trackIndex]);
                     // While the fill reports failure, the loop moves on to later entries, and
                     // trackIndex moves forward with it.
-                    while (!TrackFromSimpleTrackElement(elem, currentRecTrack) && trackIndex < tracks.Count)
+                    while (!TrackFromSimpleTrackElement(elem, currentRecTrack) && ++trackIndex < tracks.Count)
                     {
                         currentRecTrack = ((WelriRia.MSTrack)tracks[trackIndex]);
-                        trackIndex++;
                     }
                 }
             }
