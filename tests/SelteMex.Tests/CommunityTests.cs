@@ -33,6 +33,12 @@ namespace SelteMex.Tests
 					DataManager data = main.Data;
 					AlertPopup alert = main.Get<AlertPopup>("contactMessageAlert");
 					Assert.True(MainWindowHarness.Pump(() => alert.Visible), "carol's request alert");
+					// Closed unanswered, the alert comes back with the contacts fetched as the community
+					// window opens.
+					alert.Close();
+					main.Click("CommunityMenuItem");
+					Assert.True(MainWindowHarness.Pump(() => (alert = main.Get<AlertPopup>("contactMessageAlert")).Visible && !alert.IsDisposed), "carol's request alert again");
+					SelteMexMain.communityForm.Close();
 					Assert.Equal("carol", alert.Contact.Alias);
 					Assert.Equal("hi alice, we both like the Lanterns", alert.Contact.RequestMessage);
 					MainWindowHarness.Get<Button>(alert, "RejectButton").PerformClick();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -98,9 +99,11 @@ namespace SelteMex.Tests
 					Assert.Equal(new object[] { Text(w, "Playlist_Import_Error_Message") }, error.ToArray());
 
 					// An XSPF playlist names its tracks by their service ids; the player gets it with
-					// the files of those tracks in the library.
+					// the files of those tracks in the library. An empty element (an image) does not
+					// end its track.
 					File.WriteAllText(trip, "<?xml version=\"1.0\" encoding=\"UTF-8\"?><playlist xmlns=\"http://xspf.org/ns/0/\" version=\"1\">"
-						+ "<title>Road Trip</title><trackList>" + XspfTrack("Pollen Count", 212) + XspfTrack("Lighthouse Keeper", 111) + "</trackList></playlist>");
+						+ "<title>Road Trip</title><trackList>" + XspfTrack("Pollen Count", 212).Replace("</title>", "</title><image/>")
+						+ XspfTrack("Lighthouse Keeper", 111) + "</trackList></playlist>");
 					ChooseFile(trip);
 					w.Click("PlaylistImportMenuItem");
 					Assert.True(MainWindowHarness.Pump(() => !Application.OpenForms.OfType<WaitDialog>().Any()));
@@ -185,6 +188,11 @@ namespace SelteMex.Tests
 					Assert.Equal("jazz", row.ruleValueText.Text);
 					search.PerformClick();
 					Assert.True(MainWindowHarness.Pump(() => create.Enabled));
+					// The up arrow of a track moves it up, selected, as the only row selected.
+					MagicBox trackBox = MainWindowHarness.Get<MagicBox>(builder, "trackBox");
+					Call(trackBox.Items[1].Cols[0].MControl, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+					Color selected = MainWindowHarness.Get<Color>(trackBox, "selectedColor");
+					Assert.Equal(new[] { 0 }, Enumerable.Range(0, trackBox.Count).Where(i => trackBox.Items[i].BackColor == selected).ToArray());
 					string name = MainWindowHarness.Get<TextBox>(builder, "playlistNameText").Text;
 					create.PerformClick();
 					Assert.True(MainWindowHarness.Pump(() => MainWindowHarness.Get<Label>(builder, "feedback").Text == Text(w, "PlayList_Uploaded")));

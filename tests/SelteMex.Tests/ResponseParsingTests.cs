@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using BelleTra;
 using WelriRia;
 using Xunit;
@@ -35,6 +36,18 @@ namespace SelteMex.Tests
 		{
 			Assert.False(new ContactListResponse().SetResponseData("<UserList/>"));
 			Assert.False(new OpenStrandsResponse().SetResponseData("<ContactList>"));
+		}
+
+		[Fact]
+		public void ATrackListFillsTheGivenTracksInOrderSkippingThoseTheServiceLeftOut()
+		{
+			ArrayList tracks = new ArrayList();
+			foreach (long id in new long[] { 1, 2, 3 })
+				tracks.Add(new MSTrack { MsId = id });
+			SimpleTrackListResponse response = new SimpleTrackListResponse(tracks);
+			Assert.True(response.SetResponseData("<SimpleTrackList><SimpleTrack TrackId=\"2\"><TrackName>Two</TrackName></SimpleTrack>"
+				+ "<SimpleTrack TrackId=\"3\"><TrackName>Three</TrackName></SimpleTrack></SimpleTrackList>"));
+			Assert.Equal(new[] { "", "Two", "Three" }, tracks.Cast<MSTrack>().Select(t => t.Name).ToArray());
 		}
 
 		private static string Contact(int id, string status, bool shared)
