@@ -1,6 +1,6 @@
 // Stand-in for the product's web service, for running the client on this machine.
 // An HttpListener on http://127.0.0.1:<port>/ answering the form POSTs that
-// 006_BelleTra/src/BelleTramunication.cs sends, with the XML its response parsers read. Every
+// BelleTra/BelleTramunication.cs sends, with the XML its response parsers read. Every
 // answer is computed from the seed files in stubs/data (catalogue.xml, community.xml,
 // service.xml) and from what clients send. The calls that change something are appended to
 // changes.log in the state directory and replayed on top of the seed at the next start.

@@ -90,11 +90,11 @@ namespace SelteMex.Tests
 		private static string Source()
 		{
 			DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-			while (!Directory.Exists(Path.Combine(dir.FullName, "003_SelteMex")))
+			while (!Directory.Exists(Path.Combine(dir.FullName, "SelteMex")))
 			{
 				dir = dir.Parent;
 			}
-			return Path.Combine(dir.FullName, "003_SelteMex", "src");
+			return Path.Combine(dir.FullName, "SelteMex");
 		}
 
 		private static System.Collections.Generic.SortedSet<string> Literals(string pattern)
