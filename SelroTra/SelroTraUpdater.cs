@@ -99,7 +99,7 @@ namespace SelroTra
 		                    // Selects tracks never resolved (null ms_id) plus those whose ms_id is
 		                    // at or above 1000000000 and whose update time is at or below the
 		                    // stale threshold, so those are tried again.
-		                    String sql = "select * from msl_track where ms_id isnull or (ms_id >= " + 1000000000L +
+		                    String sql = "select * from msl_track where ms_id isnull or (ms_id >= " + MSItem.ORPHAN_THRESHOLD +
 		                                 " and updated <= " + MSItem.getStaleThreshold() + ")";
 
 		                    MSTrack.Select(db, sql);

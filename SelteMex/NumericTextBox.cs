@@ -15,7 +15,7 @@ namespace SelteMex
 		private void NumericTextBox_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
 			//If is not number ignore the key
-			if ((e.KeyChar < '0' || e.KeyChar > '9')  && e.KeyChar != 8 && e.KeyChar != 127)// Allow backspace and delete
+			if ((e.KeyChar < '0' || e.KeyChar > '9')  && e.KeyChar != (char)Keys.Back && e.KeyChar != (char)Keys.Delete)// Allow backspace and delete
 			{
 				e.Handled = true;
 			}  

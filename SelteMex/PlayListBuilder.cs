@@ -1683,7 +1683,7 @@ namespace SelteMex
 		{
 			// Only digits and backspace (char 8) are accepted. Anything else is swallowed before
 			// it reaches the box.
-			if ((e.KeyChar < '0' || e.KeyChar > '9') && e.KeyChar != 8)
+			if ((e.KeyChar < '0' || e.KeyChar > '9') && e.KeyChar != (char)Keys.Back)
 			{
 				e.Handled = true;
 			}

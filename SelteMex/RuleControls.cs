@@ -412,9 +412,9 @@ namespace SelteMex
 		private void AutoComplete( ComboBox cb, KeyPressEventArgs e )
 		{
 			String s = String.Empty;
-			// KeyChar 8 is Backspace. With the caret at position 0 or 1, it empties the box
+			// With the caret at position 0 or 1, Backspace empties the box
 			// outright instead of computing a shorter prefix.
-			if( e.KeyChar == 8 )
+			if( e.KeyChar == (char)Keys.Back )
 			{
 				if( cb.SelectionStart <= 1 )
 				{
@@ -1104,7 +1104,7 @@ namespace SelteMex
 				== (int)RuleType.YearsBeforeRule )
 			{
 				// Year rules accept only digits and Backspace (8). Every other key is swallowed.
-				if( !((e.KeyChar >= '0' && e.KeyChar <= '9') || e.KeyChar == 8))
+				if( !((e.KeyChar >= '0' && e.KeyChar <= '9') || e.KeyChar == (char)Keys.Back))
 				{
 					e.Handled = true;
 				}
@@ -1141,7 +1141,7 @@ namespace SelteMex
 										KeyPressEventArgs e ) 
 		{
 			String s = String.Empty;
-			if( e.KeyChar == 8 )
+			if( e.KeyChar == (char)Keys.Back )
 			{
 				if( textBox.SelectionStart <= 1 )
 				{

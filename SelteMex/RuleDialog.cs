@@ -505,7 +505,7 @@ namespace SelteMex
 		{
 			// Escape clears the owner field and hides; KeyPreview lets the form see the key before
 			// the list view does.
-			if (e.KeyChar == 27) 
+			if (e.KeyChar == (char)Keys.Escape) 
 			{
 				if (myOwner != null)
 				{

@@ -1100,7 +1100,7 @@ namespace SelteMex
 			// ignore the key if it is neither a digit nor backspace
 			if(e.KeyChar < 48 || e.KeyChar > 57) // assume ASCII, and 48 -57 -> 0-9
 			{
-				if( e.KeyChar!= 8)	// 8 -> backspace
+				if( e.KeyChar!= (char)Keys.Back)
 				{
 					e.Handled = true;
 				}

@@ -541,7 +541,7 @@ namespace SelteMex
 		private void TagText_KeyPress(object sender, KeyPressEventArgs e)
 		{
 			// Enter (13) adds the typed tags instead of being passed on to the text box.
-			if(e.KeyChar == (char)13)
+			if(e.KeyChar == (char)Keys.Enter)
 			{
 				SaveBtn_Click(sender, new EventArgs());
 				e.Handled = true;
@@ -560,7 +560,7 @@ namespace SelteMex
 		{
 			string s = string.Empty;
 			// Backspace (8) shortens the prefix by one character before the lookup.
-			if( e.KeyChar == (char)8 )     //deleting characters
+			if( e.KeyChar == (char)Keys.Back )     //deleting characters
 			{
 				// no characters left so clear the cb and then the textBox too
 				if( textBox.SelectionStart <= 1 )

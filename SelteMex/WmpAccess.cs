@@ -209,7 +209,7 @@ namespace SelteMex
       msPlaylist.Name = p.name;
       // Empty lists and lists over 1000 items leave Tracks null; unlike iTunes, PlaylistTooBig is
       // not set.
-      if (p.count == 0 || p.count > 1000)
+      if (p.count == 0 || p.count > MSPlaylist.MAX_TRACKS)
       {
         msPlaylist.Tracks = (ArrayList) null;
       }

@@ -418,7 +418,7 @@ namespace SelteMex
       IITTrackCollection tracks = p.Tracks;
       // Playlists over 1000 tracks, or with no readable track list, are flagged too big and not
       // expanded, bounding the COM calls per read.
-      if (tracks == null || tracks.Count > 1000)
+      if (tracks == null || tracks.Count > MSPlaylist.MAX_TRACKS)
       {
         msPlaylist.Tracks = (ArrayList) null;
         msPlaylist.PlaylistTooBig = true;

@@ -276,7 +276,7 @@ namespace WelriRia
 				}
 				catch (SQLiteException sqlEx)
 				{
-					if (sqlEx.ErrorCode == 5)
+					if (sqlEx.ErrorCode == SQLiteErrorCode.Busy)
 					{
 						busy = true;
 						Thread.Sleep(10);
@@ -310,7 +310,7 @@ namespace WelriRia
 					}
 					catch (SQLiteException sqlEx)
 					{
-						if (sqlEx.ErrorCode == 5)
+						if (sqlEx.ErrorCode == SQLiteErrorCode.Busy)
 						{
 							busy = true;
 							Thread.Sleep(10);

@@ -655,7 +655,7 @@ namespace WelriRia {
 					} catch (SQLiteException e) {
 						// SQLite code 19 is a constraint violation; that track is skipped and
 						// keeps its old PrimaryKey.
-						if(e.ErrorCode == (long)19) continue;
+						if(e.ErrorCode == SQLiteErrorCode.Constraint) continue;
 						
 						MSItem.Persist(db, "ROLLBACK TRANSACTION");
 						throw e;
