@@ -350,15 +350,15 @@ namespace SelroTra
 		private void SynchronizeClientAndServerLibrary(DataBase db)
 		{
 			// Get tracks from the library on OpenStrands
-			ArrayList clientTracks = new ArrayList();
+			ArrayList serverTracks = new ArrayList();
 
-			ResponseStatus result = BelleTramunication.GetLibraryTracks(appId, userName, password, SelroTraImpl.LibraryMsId, out clientTracks);
+			ResponseStatus result = BelleTramunication.GetLibraryTracks(appId, userName, password, SelroTraImpl.LibraryMsId, out serverTracks);
 
 			if (ResponseStatus.SUCCESS == result)
 			{
 				// The local query already orders by ms_id; this gives the server list the same
 				// order.
-				clientTracks.Sort();
+				serverTracks.Sort();
 
 				// Get tracks from our database
 				String getClientTracksSql = "select ms_id from msl_track where ms_id notnull order by ms_id";
@@ -369,49 +369,49 @@ namespace SelroTra
 				ArrayList tracks_to_delete = new ArrayList(42);
 				ArrayList tracks_to_add = new ArrayList(42);
 
-				Int32 clientTracksIndex = 0;
 				Int32 serverTracksIndex = 0;
+				Int32 clientTracksIndex = 0;
 
 				// Scan over both sorted lists at once
-				while (serverTracksIndex < db.DataTable.Rows.Count && clientTracksIndex < clientTracks.Count)
+				while (clientTracksIndex < db.DataTable.Rows.Count && serverTracksIndex < serverTracks.Count)
 				{
 					// Get the current IDs
-					Int64 server_id = Convert.ToInt64(MSTrack.NullSafeGetString(db.DataTable.Rows[serverTracksIndex]["ms_id"]));
-					Int64 client_id = Convert.ToInt64(clientTracks[clientTracksIndex]);
+					Int64 client_id = Convert.ToInt64(MSTrack.NullSafeGetString(db.DataTable.Rows[clientTracksIndex]["ms_id"]));
+					Int64 server_id = Convert.ToInt64(serverTracks[serverTracksIndex]);
 
 					// The library on OpenStrands has something our database doesn't, so remove it there
-					if (client_id < server_id)
+					if (server_id < client_id)
 					{
-						tracks_to_delete.Add(client_id);
-						clientTracksIndex++;
-					}
-					else if (client_id > server_id)
-					{ // Our database has something the library on OpenStrands doesn't
-						tracks_to_add.Add(server_id);
+						tracks_to_delete.Add(server_id);
 						serverTracksIndex++;
+					}
+					else if (server_id > client_id)
+					{ // Our database has something the library on OpenStrands doesn't
+						tracks_to_add.Add(client_id);
+						clientTracksIndex++;
 					}
 					else
 					{ // They're equal, so advance both cursors (even if there aren't only one...)
-						Int64 id_i_have = server_id;
+						Int64 id_i_have = client_id;
 
 						// Skips every duplicate of a matching id on either side, so one match
 						// settles all copies.
-						while (client_id == id_i_have)
-						{
-							clientTracksIndex++;
-
-							if (clientTracksIndex >= clientTracks.Count) break;
-
-							client_id = Convert.ToInt64(clientTracks[clientTracksIndex]);
-						}
-
 						while (server_id == id_i_have)
 						{
 							serverTracksIndex++;
 
-							if (serverTracksIndex >= db.DataTable.Rows.Count) break;
+							if (serverTracksIndex >= serverTracks.Count) break;
 
-							server_id = Convert.ToInt64(MSTrack.NullSafeGetString(db.DataTable.Rows[serverTracksIndex]["ms_id"]));
+							server_id = Convert.ToInt64(serverTracks[serverTracksIndex]);
+						}
+
+						while (client_id == id_i_have)
+						{
+							clientTracksIndex++;
+
+							if (clientTracksIndex >= db.DataTable.Rows.Count) break;
+
+							client_id = Convert.ToInt64(MSTrack.NullSafeGetString(db.DataTable.Rows[clientTracksIndex]["ms_id"]));
 						}
 					}
 				}
@@ -420,22 +420,22 @@ namespace SelroTra
 				// the situation where the other one isn't at its end.
 
 				// Our database is at its end
-				if (serverTracksIndex >= db.DataTable.Rows.Count)
+				if (clientTracksIndex >= db.DataTable.Rows.Count)
 				{
 					// The rest of the library on OpenStrands is not in our database
-					while (clientTracksIndex < clientTracks.Count)
+					while (serverTracksIndex < serverTracks.Count)
 					{
-						tracks_to_delete.Add(Convert.ToInt64(clientTracks[clientTracksIndex]));
-						clientTracksIndex++;
+						tracks_to_delete.Add(Convert.ToInt64(serverTracks[serverTracksIndex]));
+						serverTracksIndex++;
 					}
 				}
 				else
 				{ // the library on OpenStrands is at its end
 					// The rest of our database is not in the library on OpenStrands
-					while (serverTracksIndex < db.DataTable.Rows.Count)
+					while (clientTracksIndex < db.DataTable.Rows.Count)
 					{
-						tracks_to_add.Add(Convert.ToInt64(MSTrack.NullSafeGetString(db.DataTable.Rows[serverTracksIndex]["ms_id"])));
-						serverTracksIndex++;
+						tracks_to_add.Add(Convert.ToInt64(MSTrack.NullSafeGetString(db.DataTable.Rows[clientTracksIndex]["ms_id"])));
+						clientTracksIndex++;
 					}
 				}
 
