@@ -489,7 +489,7 @@ namespace SelteMex
 					// replaced in place. Other duplicates stay as shown, and the controller is
 					// called in every case.
 					ArrayList contacts = contactsScrollingShrinkPanel.ShrinkPanel.CommunityContacts;
-					int contactLocation = DoesContain(contacts, user);
+					int contactLocation = IndexOfUser(contacts, user);
 					if (contactLocation < 0)
 					{
 						contactsScrollingShrinkPanel.ShrinkPanel.AddContact(user);
@@ -574,8 +574,8 @@ namespace SelteMex
 			for (int i = groupNotYetInList.Count -1; i > -1; --i) 
 			{
 				MSUser content = (MSUser) groupNotYetInList[i];
-				int presenceOfGeneral = DoesContain(tempContactArray, content);
-				if (presenceOfGeneral > -1) 
+				int position = IndexOfUser(tempContactArray, content);
+				if (position > -1) 
 				{
 					groupNotYetInList.RemoveAt(i);
 				}
@@ -695,10 +695,10 @@ namespace SelteMex
 			for (int i = tempContactArray.Count -1; i > -1; --i) 
 			{
 				MSUser content = (MSUser) tempContactArray[i];
-				int presenceOfGeneral = DoesContain(groupNotYetInList, content);
-				if (presenceOfGeneral > -1) 
+				int position = IndexOfUser(groupNotYetInList, content);
+				if (position > -1) 
 				{
-					MSUser temp = (MSUser) groupNotYetInList[presenceOfGeneral];
+					MSUser temp = (MSUser) groupNotYetInList[position];
 					if (temp.Type == MSUser.UserType.CONTACT)
 						tempContactArray.RemoveAt(i);
 				}
@@ -793,7 +793,7 @@ namespace SelteMex
 			for (int i = 0; i < tempContactArray.Count; ++i) 
 			{
 				MSUser user = (MSUser) tempContactArray[i];
-				int position = DoesContainSameType(this.contactsScrollingShrinkPanel.ShrinkPanel.CommunityContacts, user);
+				int position = IndexOfUserOfSameType(this.contactsScrollingShrinkPanel.ShrinkPanel.CommunityContacts, user);
 				if (position >= 0) 
 				{
 					this.contactsScrollingShrinkPanel.ShrinkPanel.CommunityContacts[position] = user;
@@ -823,7 +823,7 @@ namespace SelteMex
 			for (int i = 0; i < tempContactArray.Count; ++i) 
 			{
 				MSContact contact = (MSContact) tempContactArray[i];
-				int position = DoesContain(this.contactsScrollingShrinkPanel.ShrinkPanel.CommunityContacts, contact);
+				int position = IndexOfUser(this.contactsScrollingShrinkPanel.ShrinkPanel.CommunityContacts, contact);
 				if (position >= 0) 
 				{
 					this.contactsScrollingShrinkPanel.ShrinkPanel.CommunityContacts[position] = contact;
@@ -940,7 +940,7 @@ namespace SelteMex
 		/// Matches on MsId only and returns the first index, or -1 when there is none or the list
 		/// is empty.
 		/// </summary>
-		public static int DoesContain(ArrayList contactList, MSUser contact)
+		public static int IndexOfUser(ArrayList contactList, MSUser contact)
 		{
 			int returnValue = -1;
 			for (int i = 0; i < contactList.Count; ++i) 
@@ -954,7 +954,7 @@ namespace SelteMex
 			return returnValue;
 		}
 
-		protected virtual int DoesContainSameType(ArrayList contactList, MSUser contact)
+		protected virtual int IndexOfUserOfSameType(ArrayList contactList, MSUser contact)
 		{
 			int returnValue = -1;
 			for (int i = 0; i < contactList.Count; ++i) 

@@ -770,10 +770,10 @@ namespace SelteMex
 				ArrayList contactList=myDataMan.ContactList;
 				ArrayList influenceList=myDataMan.InfluenceList;
 
-				// DoesContain returns -1 when the person is absent. The add icon is offered only
+				// IndexOfUser returns -1 when the person is absent. The add icon is offered only
 				// when the person is in neither the contact list nor the influence list.
-				bool containsInBuddi=(CommunityForm.DoesContain(contactList,contact)!=-1);
-				bool containsInInfluence=(CommunityForm.DoesContain(influenceList,contact)!=-1);
+				bool containsInBuddi=(CommunityForm.IndexOfUser(contactList,contact)!=-1);
+				bool containsInInfluence=(CommunityForm.IndexOfUser(influenceList,contact)!=-1);
 				if(containsInBuddi==false && containsInInfluence==false)
 				{	
 					addContactPic.Visible=true;
