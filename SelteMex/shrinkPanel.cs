@@ -184,7 +184,7 @@ namespace SelteMex
 		}		
 
 
-		#region communitmatch generated code
+		#region Component Designer generated code
 		/// <summary>
 		/// Required method for Designer support - do not modify 
 		/// the contents of this method with the code editor.
