@@ -233,14 +233,14 @@ namespace BelleTra
                 // Every id goes out as a four-field piped string with the play count, last-played
                 // and rating fields defaulted: track 42 becomes "42|0||0", with play count 0, an
                 // empty last-played field and rating 0. The fields are in the same order as
-                // AddTracksToLibrary2 builds them.
+                // AddTracksWithPlaysToLibrary builds them.
                 string trackStr = trackId.ToString() + "|0||0";
                 trackStrings.Add(trackStr);
             }
             addRequest.AddStringsToPostData("trackId", trackStrings);
             return addRequest.GetResponse();
         }
-        public static ResponseStatus AddTracksToLibrary2(string appId, string userName, string password, long libId, ArrayList trackObjs)
+        public static ResponseStatus AddTracksWithPlaysToLibrary(string appId, string userName, string password, long libId, ArrayList trackObjs)
         {
             if (trackObjs == null || trackObjs.Count == 0)
             {
@@ -292,7 +292,7 @@ namespace BelleTra
             trackIds.Add(trackId);
             return AddTracksToLibrary(appId, userName, password, libId, trackIds);
         }
-        public static ResponseStatus AddTrackToLibrary2(string appId, string userName, string password, long libId, MSTrack track)
+        public static ResponseStatus AddTrackWithPlaysToLibrary(string appId, string userName, string password, long libId, MSTrack track)
         {
             if (track == null)
             {
@@ -302,11 +302,11 @@ namespace BelleTra
             {
                 return ResponseStatus.ERROR;
             }
-            ArrayList trackIds = new ArrayList(1);
-            // The list holds the track object itself, as AddTracksToLibrary2 expects MSTrack
+            ArrayList tracks = new ArrayList(1);
+            // The list holds the track object itself, as AddTracksWithPlaysToLibrary expects MSTrack
             // items.
-            trackIds.Add(track);
-            return AddTracksToLibrary2(appId, userName, password, libId, trackIds);
+            tracks.Add(track);
+            return AddTracksWithPlaysToLibrary(appId, userName, password, libId, tracks);
         }
         public static ResponseStatus DeleteTracksFromLibrary(string appId, string userName, string password, long libId, ArrayList trackIds)
         {

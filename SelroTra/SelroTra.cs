@@ -432,7 +432,7 @@ namespace SelroTra
 				if (numTries > 0)
 					MSLogger.warn("Problem synchronizing track block. Trying again.");
 				numTries++;
-				addStatus = BelleTra.BelleTramunication.AddTracksToLibrary2(this.appId, this.username, this.password,
+				addStatus = BelleTra.BelleTramunication.AddTracksWithPlaysToLibrary(this.appId, this.username, this.password,
 					SelroTraImpl.LibraryMsId, tracks);
 			}
 

@@ -422,7 +422,7 @@ namespace SelteMex
                                                                       track.Album.Name == string.Empty))
                                                                 {
                                                                         response =
-                                                                                BelleTramunication.AddTrackToLibrary2(
+                                                                                BelleTramunication.AddTrackWithPlaysToLibrary(
                                                                                                 myDataMan.ProductString, 
                                                                                                 myDataMan.UserName,
                                                                                                 myDataMan.Password,
