@@ -385,9 +385,9 @@ public class TrustAllCertificatePolicy : ICertificatePolicy
 					// Get the response        
 					res = (HttpWebResponse)request.GetResponse();
 				}
-				TextReader reader1 = StreamReader.Synchronized(new StreamReader(res.GetResponseStream(), Encoding.GetEncoding(1252)));
-				response = reader1.ReadToEnd();
-				reader1.Close();
+				TextReader reader = StreamReader.Synchronized(new StreamReader(res.GetResponseStream(), Encoding.GetEncoding(1252)));
+				response = reader.ReadToEnd();
+				reader.Close();
 				reqStream.Close();
 				status = ResponseStatus.SUCCESS;
 			}
@@ -727,15 +727,15 @@ public class TrustAllCertificatePolicy : ICertificatePolicy
 				return false;
 			}
 
-			MSExternalTrackPlayed trkP;
+			MSExternalTrackPlayed trackPlayed;
 			
 			// search for playEvent elements
 			foreach(XmlElement child in root.ChildNodes)
 			{				
 				if(child.Name.Equals("PlayEvent"))
 				{
-					trkP = new MSExternalTrackPlayed();
-					trkP.UserPlayed = new MSUser();
+					trackPlayed = new MSExternalTrackPlayed();
+					trackPlayed.UserPlayed = new MSUser();
 					
 					// Set the track and user ids
 					string trackId = child.GetAttribute("TrackId");
@@ -743,13 +743,13 @@ public class TrustAllCertificatePolicy : ICertificatePolicy
 					{
 						// Convert.ToInt64 throws FormatException on a non-numeric id. The
 						// exception is not caught here.
-						trkP.TrackPlayed.MsId = Convert.ToInt64(trackId);
+						trackPlayed.TrackPlayed.MsId = Convert.ToInt64(trackId);
 					}
 
 					string userId = child.GetAttribute("UserId");
 					if(userId != null && !userId.Equals(String.Empty))
 					{
-						trkP.UserPlayed.MsId = Convert.ToInt64(userId);
+						trackPlayed.UserPlayed.MsId = Convert.ToInt64(userId);
 					}
 
 					// get begin and end times
@@ -758,24 +758,24 @@ public class TrustAllCertificatePolicy : ICertificatePolicy
 					// GetElementsByTagName also matches deeper descendants.
 					if(nl.Count == 1)
 					{						
-						trkP.BeginTime = MSUtility.DateTimeFromServerString(nl[0].InnerText.Trim());
+						trackPlayed.BeginTime = MSUtility.DateTimeFromServerString(nl[0].InnerText.Trim());
 					}		
 					
 					// Only events whose BeginTime parsed to something other than DateTime.MinValue
 					// are kept.
-					if(!trkP.BeginTime.Equals(DateTime.MinValue))
+					if(!trackPlayed.BeginTime.Equals(DateTime.MinValue))
 					{
 						nl = child.GetElementsByTagName("EndTime");
 						if(nl.Count == 1)
 						{
-							trkP.EndTime = MSUtility.DateTimeFromServerString(nl[0].InnerText.Trim());
+							trackPlayed.EndTime = MSUtility.DateTimeFromServerString(nl[0].InnerText.Trim());
 						}					
 
 						// simple track
 						nl = child.GetElementsByTagName("SimpleTrack");
 						if(nl.Count == 1)
 						{
-							TrackFromSimpleTrackElement((XmlElement)nl[0], trkP.TrackPlayed);
+							TrackFromSimpleTrackElement((XmlElement)nl[0], trackPlayed.TrackPlayed);
 						}
 
 						// When a user is required, events with no single User element, or whose
@@ -787,16 +787,16 @@ public class TrustAllCertificatePolicy : ICertificatePolicy
 							nl = child.GetElementsByTagName("User");
 							if(nl.Count == 1)
 							{				
-								trkP.UserPlayed = UserFromElement((XmlElement)nl[0]);
-								if(trkP.UserPlayed.ShareProfile)
+								trackPlayed.UserPlayed = UserFromElement((XmlElement)nl[0]);
+								if(trackPlayed.UserPlayed.ShareProfile)
 								{
-									playEvents.Add(trkP);
+									playEvents.Add(trackPlayed);
 								}
 							}					
 						}				
 						else
 						{							
-							playEvents.Add(trkP);
+							playEvents.Add(trackPlayed);
 						}
 					}
 				}

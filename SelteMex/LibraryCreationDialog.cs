@@ -131,14 +131,14 @@ namespace SelteMex
                 string explanation = string.Empty;
                 int height1 = this.Height;
                 int height2 = this.frontPanel.Height;
-                int explan2width = ExplanationLabel2.Width;
+                int explanationWidth = ExplanationLabel2.Width;
                 int extraHeight = 0;
 
                 ExplanationLabel.Text = data.ResManager.GetString("LibraryCreationDialogExplanation_Line1", data.CurrentCulture);
 
                 //Explanation2
                 explanation = data.ResManager.GetString("LibraryCreationDialogExplanation_Line2", data.CurrentCulture);
-                explanationLines = breakLines(this, explan2width, explanation, this.ExplanationLabel2.Font);
+                explanationLines = breakLines(this, explanationWidth, explanation, this.ExplanationLabel2.Font);
                 // Each explanation label is laid out for two 14-pixel lines. One line shrinks it
                 // by 14, and each line beyond two adds 14. extraHeight carries the running total.
                 if (explanationLines.Count < 2)
@@ -165,7 +165,7 @@ namespace SelteMex
                 //Explanation3
                 explanation = data.ResManager.GetString("LibraryCreationDialogExplanation_Line3", data.CurrentCulture);
                 explanationLines.Clear();
-                explanationLines = breakLines(this, explan2width, explanation, this.ExplanationLabel3.Font);
+                explanationLines = breakLines(this, explanationWidth, explanation, this.ExplanationLabel3.Font);
                 if (explanationLines.Count < 2)
                 {
                     ExplanationLabel3.Height -= 14;
@@ -189,7 +189,7 @@ namespace SelteMex
                 //Explanation4
                 explanation = data.ResManager.GetString("LibraryCreationDialogExplanation_Line4", data.CurrentCulture);
                 explanationLines.Clear();
-                explanationLines = breakLines(this, explan2width, explanation, this.ExplanationLabel4.Font);
+                explanationLines = breakLines(this, explanationWidth, explanation, this.ExplanationLabel4.Font);
                 if (explanationLines.Count < 2)
                 {
                     ExplanationLabel4.Height -= 14;
@@ -213,7 +213,7 @@ namespace SelteMex
                 //Explanation5
                 explanation = data.ResManager.GetString("LibraryCreationDialogExplanation_Line5", data.CurrentCulture);
                 explanationLines.Clear();
-                explanationLines = breakLines(this, explan2width, explanation, this.ExplanationLabel5.Font);
+                explanationLines = breakLines(this, explanationWidth, explanation, this.ExplanationLabel5.Font);
                 if (explanationLines.Count < 2)
                 {
                     ExplanationLabel5.Height -= 14;
@@ -237,7 +237,7 @@ namespace SelteMex
                 //Explanation6
                 explanation = data.ResManager.GetString("LibraryCreationDialogExplanation_Line6", data.CurrentCulture);
                 explanationLines.Clear();
-                explanationLines = breakLines(this, explan2width, explanation, this.ExplanationLabel6.Font);
+                explanationLines = breakLines(this, explanationWidth, explanation, this.ExplanationLabel6.Font);
                 if (explanationLines.Count < 2)
                 {
                     ExplanationLabel6.Height -= 14;
@@ -268,7 +268,7 @@ namespace SelteMex
                 // arrive. If that wraps, status2Label gets a second 14-pixel line and the panel
                 // below moves down to make room.
                 explanation = "2000 " + myDataMan.ResManager.GetString("Of", myDataMan.CurrentCulture) + " 5000 " + myDataMan.ResManager.GetString("Tracks_Synchronized2", myDataMan.CurrentCulture) + " 1997 " + myDataMan.ResManager.GetString("Tracks_Recognized", myDataMan.CurrentCulture);
-                explanationLines = breakLines(this, explan2width, explanation, this.ExplanationLabel2.Font);
+                explanationLines = breakLines(this, explanationWidth, explanation, this.ExplanationLabel2.Font);
                 if (explanationLines.Count > 1)
                 {
                     this.status2Label.Height += 14;

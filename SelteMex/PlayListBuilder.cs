@@ -88,8 +88,8 @@ namespace SelteMex
 		string OfflineNoTracksMessage = String.Empty;
 		string playlistCreatedMessage = String.Empty;
 		string playlistNotCreatedMessage = String.Empty;
-		string search1 = String.Empty;
-		string search2 = String.Empty;
+		string getTracksText = String.Empty;
+		string refinePlaylistText = String.Empty;
 
 		public static SelteMexResourceManager resManager = new SelteMexResourceManager("SelteMex.res.SelteMex", Assembly.GetExecutingAssembly());
 		public static CultureInfo loadedCulture;
@@ -920,7 +920,7 @@ namespace SelteMex
 				createButton.Enabled = true;
 				// Once results exist, the search button becomes a refine action. Clearing the
 				// playlist restores the first-search text.
-				searchButton.Text = search2;
+				searchButton.Text = refinePlaylistText;
 				DisplayTracks();
 			}
 			else
@@ -1322,11 +1322,11 @@ namespace SelteMex
 				toFindLbl.Text = resManager.GetString("PLB_LABEL_1", myDataMan.CurrentCulture);
 				MaxTrackCheckBox.Text = resManager.GetString("PLB_CHK_1", myDataMan.CurrentCulture);
 				labelMaxTrackCheckBox.Text = MaxTrackCheckBox.Text;
-				search1 = resManager.GetString("Get_Tracks", myDataMan.CurrentCulture);
-				search2 = resManager.GetString("Refine_Playlist", myDataMan.CurrentCulture);
+				getTracksText = resManager.GetString("Get_Tracks", myDataMan.CurrentCulture);
+				refinePlaylistText = resManager.GetString("Refine_Playlist", myDataMan.CurrentCulture);
 
 				clearPlaylistButton.Text = resManager.GetString("Clear_Playlist", myDataMan.CurrentCulture);
-				searchButton.Text = search1;
+				searchButton.Text = getTracksText;
 				cancelButton.Text = resManager.GetString("Cancel", myDataMan.CurrentCulture);
 				NumTracksReturnedString = resManager.GetString("Num_Tracks_Returned", myDataMan.CurrentCulture);
 				noRulesText = resManager.GetString("No_Rules", myDataMan.CurrentCulture);
@@ -1645,7 +1645,7 @@ namespace SelteMex
 			// search.
 			deletedTracks.Clear();
 			createButton.Enabled = false;
-			searchButton.Text = search1;
+			searchButton.Text = getTracksText;
 			searchButton.Enabled = true;
 			numTracksReturnedLabel.Visible = false;
 		}
@@ -1790,7 +1790,7 @@ namespace SelteMex
 			{
 				if (ruleTracks.Count > 0)
 				{
-					searchButton.Text = search2;
+					searchButton.Text = refinePlaylistText;
 					DisplayTracks();
 				}
 			}

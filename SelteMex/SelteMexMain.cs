@@ -1274,9 +1274,9 @@ namespace SelteMex
 				return;
 			}
 		
-            AutoGenPlaylist agp = new AutoGenPlaylist(myDataMan,myController);
-            agp.StartPosition = FormStartPosition.CenterScreen;
-            agp.Show();
+            AutoGenPlaylist autoGenDialog = new AutoGenPlaylist(myDataMan,myController);
+            autoGenDialog.StartPosition = FormStartPosition.CenterScreen;
+            autoGenDialog.Show();
         }
 
 		private void exitMenuItem_Click(object sender, System.EventArgs e)

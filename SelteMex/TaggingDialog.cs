@@ -523,17 +523,17 @@ namespace SelteMex
 		{
 			if (tagBox.Items.Count < 1) return;
 
-			int brow = e.Row;
-			int bcol = e.Col;
-			if (brow < 0) return;
-			if (brow >= tagBox.Count) return;
+			int row = e.Row;
+			int col = e.Col;
+			if (row < 0) return;
+			if (row >= tagBox.Count) return;
 
-			if(bcol == 1)
+			if(col == 1)
 			{
-				tagBox.RemoveItemAt(brow);
+				tagBox.RemoveItemAt(row);
 				// Removing by the same index relies on currentTags and the box rows staying in
 				// step.
-				currentTags.RemoveAt(brow);
+				currentTags.RemoveAt(row);
 				PublishBtn.Enabled = true;
 			}				
 		}

@@ -122,9 +122,9 @@ namespace SelteMex
 				// Changes the UI culture of the calling thread, not only this lookup. Any failure
 				// leaves addBuddy1 empty, so the tooltip shows no text.
 				Thread.CurrentThread.CurrentUICulture = myDataMan.CurrentCulture;
-				Assembly thisExe2;
-				thisExe2 = System.Reflection.Assembly.GetExecutingAssembly();
-				SelteMexResourceManager resMgr = new SelteMexResourceManager("SelteMex.res.SelteMex", thisExe2);
+				Assembly assembly;
+				assembly = System.Reflection.Assembly.GetExecutingAssembly();
+				SelteMexResourceManager resMgr = new SelteMexResourceManager("SelteMex.res.SelteMex", assembly);
 				addBuddy1 = resMgr.GetString("AddBuddy1",myDataMan.CurrentCulture);
 			} // end try
 
