@@ -538,7 +538,7 @@ namespace SelteMex
 			for (int i=0; i < myDataMan.ContactList.Count; ++i)
 			{
 				MSContact curContact = (MSContact) myDataMan.ContactList[i];
-				tempContactArray.Add((MSContact) curContact);
+				tempContactArray.Add(curContact);
 			}
 
 			//Strip out all OFFLINE contacts.
@@ -600,7 +600,7 @@ namespace SelteMex
 				if (contact.Online == false) 
 				{
 					tempContactArray.RemoveAt(i);
-					tempOfflineContacts.Add((MSUser) contact);
+					tempOfflineContacts.Add(contact);
 				}
 			}
 
@@ -675,7 +675,7 @@ namespace SelteMex
 			for (int i=0; i < myDataMan.InfluenceList.Count; ++i)
 			{
 				MSUser curContact = (MSUser) myDataMan.InfluenceList[i];
-				tempContactArray.Add((MSUser) curContact);
+				tempContactArray.Add(curContact);
 			}
 
 			ArrayList groupNotYetInList  = new ArrayList();
@@ -721,7 +721,7 @@ namespace SelteMex
 				if (contact.Online == false) 
 				{
 					tempContactArray.RemoveAt(i);
-					tempOfflineContacts.Add((MSUser) contact);
+					tempOfflineContacts.Add(contact);
 				}
 			}
 
@@ -785,7 +785,7 @@ namespace SelteMex
 			for (int i=0; i < myDataMan.InfluenceList.Count; ++i)
 			{
 				MSUser curContact = (MSUser) myDataMan.InfluenceList[i];
-				tempContactArray.Add((MSUser) curContact);
+				tempContactArray.Add(curContact);
 			}
 			
 			// Only rows with the same id and the same type get new tracks; a person shown as a
@@ -817,7 +817,7 @@ namespace SelteMex
 			for (int i=0; i < myDataMan.ContactList.Count; ++i)
 			{
 				MSContact curContact = (MSContact) myDataMan.ContactList[i];
-				tempContactArray.Add((MSContact) curContact);
+				tempContactArray.Add(curContact);
 			}
 			
 			for (int i = 0; i < tempContactArray.Count; ++i) 
@@ -852,7 +852,7 @@ namespace SelteMex
 			for (int i = 0; i < myDataMan.ListeningList.Count; ++i)
 			{
 				MSUser listener = (MSUser) myDataMan.ListeningList[i];
-				listeners.Add((MSUser) listener);
+				listeners.Add(listener);
 			}
 			for (int i = 0; i < listeners.Count; ++i) 
 			{

@@ -1296,7 +1296,7 @@ namespace SelteMex
         private void MControl_MouseHover(object sender, System.EventArgs e)
         {
             Control ctl = (Control)sender;
-            string tagString = (string)((Control)ctl).Tag;
+            string tagString = (string)ctl.Tag;
             int Row = GetRow(tagString);
             int Col = GetColumn(tagString);
             string toolTip = this.items[Row].Cols[Col].Tooltip;

@@ -262,7 +262,7 @@ namespace SelteMex
 
                     // With no Tag or a negative id, the row becomes an InvalidRule and keeps the
                     // typed text, so CreateServerRules adds nothing for it.
-                    if ((long)Id < 0)
+                    if (Id < 0)
                     {
                         // this was defaulted to something else before, so don't add it!
                         r = new Rule(c, RuleType.InvalidRule, -1, ruleValueText.Text);

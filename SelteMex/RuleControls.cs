@@ -583,7 +583,7 @@ namespace SelteMex
 						// stays open, the call below just updates its search string.
 						if(!ruleDialog.Visible)
 						{
-							switch( (RuleType)ruleType )
+							switch( ruleType )
 							{
 							
 							case RuleType.AlbumSimilarRule:

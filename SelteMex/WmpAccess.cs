@@ -48,15 +48,15 @@ namespace SelteMex
     public override MSPlayedTrack CurrentTrack()
     {
       if (this.WMP == null || !this.IsPlayingMusic())
-        return (MSPlayedTrack) null;
+        return null;
       IWMPMedia currentMedia = this.WMP.currentMedia;
       // Shuffle state is read from the player settings, not from the playlist.
-      return currentMedia != null ? this.CreateMSTrack(currentMedia, this.WMP.currentPlaylist, this.WMP.settings.getMode("shuffle")) : (MSPlayedTrack) null;
+      return currentMedia != null ? this.CreateMSTrack(currentMedia, this.WMP.currentPlaylist, this.WMP.settings.getMode("shuffle")) : null;
     }
 
     public override MSPlaylist CurrentPlaylist()
     {
-      return this.WMP != null && this.IsPlayingMusic() ? this.CreateMSPlaylist(this.WMP.currentPlaylist, this.WMP.settings.getMode("shuffle")) : (MSPlaylist) null;
+      return this.WMP != null && this.IsPlayingMusic() ? this.CreateMSPlaylist(this.WMP.currentPlaylist, this.WMP.settings.getMode("shuffle")) : null;
     }
 
     public override int CurrentPlaylistSize()
@@ -178,7 +178,7 @@ namespace SelteMex
       bool shuffle)
     {
       if (media == null)
-        return (MSPlayedTrack) null;
+        return null;
       MSPlayedTrack msPlayedTrack = new MSPlayedTrack();
       // Seconds are truncated to whole seconds, e.g. 215.9 becomes 215.
       msPlayedTrack.Duration = (long) (int) Math.Floor(media.duration);
@@ -204,14 +204,14 @@ namespace SelteMex
     private MSPlaylist CreateMSPlaylist(IWMPPlaylist p, bool shuffle)
     {
       if (p == null)
-        return (MSPlaylist) null;
+        return null;
       MSPlaylist msPlaylist = new MSPlaylist();
       msPlaylist.Name = p.name;
       // Empty lists and lists over 1000 items leave Tracks null; unlike iTunes, PlaylistTooBig is
       // not set.
       if (p.count == 0 || p.count > MSPlaylist.MAX_TRACKS)
       {
-        msPlaylist.Tracks = (ArrayList) null;
+        msPlaylist.Tracks = null;
       }
       else
       {
@@ -221,7 +221,7 @@ namespace SelteMex
         {
           IWMPMedia media = p[number];
           MSPlayedTrack msPlayedTrack = this.CreateMSTrack(media, p, shuffle);
-          msPlaylist.Tracks.Add((object) msPlayedTrack);
+          msPlaylist.Tracks.Add(msPlayedTrack);
         }
       }
       return msPlaylist;
@@ -259,7 +259,7 @@ namespace SelteMex
         // Transitioning is treated as the end of the current track: the stop is raised and the
         // remembered track cleared, so the next play is a new play.
         case WMPPlayState.wmppsTransitioning:
-          this.currentTrack = (MSPlayedTrack) null;
+          this.currentTrack = null;
           this.StopNotify(Track);
           break;
       }

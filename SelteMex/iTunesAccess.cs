@@ -33,16 +33,16 @@ namespace SelteMex
     /// </summary>
     ~ITunesAccess()
     {
-      if (this.iTunes == null || !Marshal.IsComObject((object) this.iTunes))
+      if (this.iTunes == null || !Marshal.IsComObject(this.iTunes))
         return;
-      Marshal.ReleaseComObject((object) this.iTunes);
+      Marshal.ReleaseComObject(this.iTunes);
     }
 
     public override void ReleaseAccess()
     {
-      if (this.iTunes == null || !Marshal.IsComObject((object) this.iTunes))
+      if (this.iTunes == null || !Marshal.IsComObject(this.iTunes))
         return;
-      Marshal.ReleaseComObject((object) this.iTunes);
+      Marshal.ReleaseComObject(this.iTunes);
     }
 
     public override MSPlayedTrack CurrentTrack()
@@ -52,7 +52,7 @@ namespace SelteMex
         // Video tracks count as nothing playing, so this returns null for them as well as when
         // iTunes is absent.
         if (this.iTunes == null || !this.IsPlayingMusic())
-          return (MSPlayedTrack) null;
+          return null;
         IITTrack currentTrack = this.iTunes.CurrentTrack;
         if (currentTrack != null)
           return this.CreateMSTrack(currentTrack);
@@ -65,7 +65,7 @@ namespace SelteMex
       {
         this.DisabledNotify();
       }
-      return (MSPlayedTrack) null;
+      return null;
     }
 
     public override MSPlaylist CurrentPlaylist()
@@ -73,11 +73,11 @@ namespace SelteMex
       try
       {
         if (this.iTunes == null)
-          return (MSPlaylist) null;
+          return null;
         IITTrack currentTrack = this.iTunes.CurrentTrack;
         if (currentTrack == null)
-          return (MSPlaylist) null;
-        return this.IsPlayingMusic() ? this.CreateMSPlaylist(currentTrack.Playlist) : (MSPlaylist) null;
+          return null;
+        return this.IsPlayingMusic() ? this.CreateMSPlaylist(currentTrack.Playlist) : null;
       }
       catch (COMException ex)
       {
@@ -87,7 +87,7 @@ namespace SelteMex
       {
         this.DisabledNotify();
       }
-      return (MSPlaylist) null;
+      return null;
     }
 
     public override int CurrentPlaylistSize()
@@ -353,7 +353,7 @@ namespace SelteMex
     private MSPlayedTrack CreateMSTrack(IITTrack t)
     {
       if (t == null)
-        return (MSPlayedTrack) null;
+        return null;
       MSPlayedTrack msPlayedTrack = new MSPlayedTrack();
       // Null strings from COM are mapped to empty so later Equals calls on these fields cannot
       // throw.
@@ -410,7 +410,7 @@ namespace SelteMex
     private MSPlaylist CreateMSPlaylist(IITPlaylist p)
     {
       if (p == null)
-        return (MSPlaylist) null;
+        return null;
       MSPlaylist msPlaylist = new MSPlaylist();
       msPlaylist.Name = p.Name;
       if (p.Name == null)
@@ -420,7 +420,7 @@ namespace SelteMex
       // expanded, bounding the COM calls per read.
       if (tracks == null || tracks.Count > MSPlaylist.MAX_TRACKS)
       {
-        msPlaylist.Tracks = (ArrayList) null;
+        msPlaylist.Tracks = null;
         msPlaylist.PlaylistTooBig = true;
       }
       else if (tracks.Count > 0)
@@ -430,7 +430,7 @@ namespace SelteMex
         foreach (IITTrack track in tracks)
         {
           MSPlayedTrack msPlayedTrack = this.CreateMSTrack(track);
-          msPlaylist.Tracks.Add((object) msPlayedTrack);
+          msPlaylist.Tracks.Add(msPlayedTrack);
         }
       }
       return msPlaylist;
@@ -527,7 +527,7 @@ namespace SelteMex
       }
       else
       {
-        this.currentTrack = (MSPlayedTrack) null;
+        this.currentTrack = null;
         this.StopNotify(msPlayedTrack);
       }
     }
