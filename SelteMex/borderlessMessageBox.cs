@@ -75,32 +75,27 @@ namespace SelteMex
 		public static DialogResult Show(DataManager dataman, string message)
 		{
 			borderlessMessageBox MsgBox = new borderlessMessageBox(dataman, message);
-			DialogResult ret = MsgBox.ShowDialog();
-			return ret;
+			return MsgBox.ShowDialog();
 		}
 		public static DialogResult Show(DataManager dataman, string message, string caption)
 		{
 			borderlessMessageBox MsgBox = new borderlessMessageBox(dataman, message, caption);
-			DialogResult ret = MsgBox.ShowDialog();
-			return ret;
+			return MsgBox.ShowDialog();
 		}
 		public static DialogResult Show(DataManager dataman, string message, string caption, MessageBoxButtons buttons)
 		{
 			borderlessMessageBox MsgBox = new borderlessMessageBox(dataman, message, caption, buttons);
-			DialogResult ret = MsgBox.ShowDialog();
-			return ret;
+			return MsgBox.ShowDialog();
 		}
 		public static DialogResult Show(DataManager dataman, string message, string caption, MessageBoxButtons buttons, MessageBoxIcon icon)
 		{
 			borderlessMessageBox MsgBox = new borderlessMessageBox(dataman, message, caption, buttons, icon);
-			DialogResult ret = MsgBox.ShowDialog();
-			return ret;
+			return MsgBox.ShowDialog();
 		}
 		public static DialogResult Show(DataManager dataman, string message, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
 		{
 			borderlessMessageBox MsgBox = new borderlessMessageBox(dataman, message, caption, buttons, icon, defaultButton);
-			DialogResult ret = MsgBox.ShowDialog();
-			return ret;
+			return MsgBox.ShowDialog();
 		}
 		public borderlessMessageBox(DataManager dataman, string message)
 		{

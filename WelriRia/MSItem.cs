@@ -188,8 +188,7 @@ namespace WelriRia
 		{
 			DateTime d = DateTime.UtcNow;
 			DateTime baseTime = new DateTime(1970,1,1,0,0,0);
-			long epochval = (long)System.Math.Round((d - baseTime).TotalMilliseconds);
-			return epochval;
+			return (long)System.Math.Round((d - baseTime).TotalMilliseconds);
 		}
 		
 		//////////////
