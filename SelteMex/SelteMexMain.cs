@@ -194,10 +194,7 @@ namespace SelteMex
 			LibraryCreationDlg.Visible = false;
 			LibraryCreationDlg.InitControl(myDataMan, myController);
 
-            contactMessageAlert = new AlertPopup();
-            contactMessageAlert.Visible = false;
-            contactMessageAlert.InitControl(myDataMan, myController);
-            contactMessageAlert.Closed += new System.EventHandler(contactMessageAlert_Closed);
+            NewContactMessageAlert();
 
 			//	lastly, start the controller which begins instantiating lots of crazy stuff
 			ThreadStart starter = new ThreadStart(myController.StartController);
@@ -910,14 +907,19 @@ namespace SelteMex
 				this.contactMessageAlert.Show();
 			}
 		}
+        private void NewContactMessageAlert() {
+            contactMessageAlert = new AlertPopup();
+            contactMessageAlert.Visible = false;
+            contactMessageAlert.InitControl(myDataMan, myController);
+            contactMessageAlert.Closed += new System.EventHandler(contactMessageAlert_Closed);
+        }
+
         /// <summary>
         /// The same queue is used here. Nothing happens once it is empty.
         /// </summary>
         private void contactMessageAlert_Closed(object sender,System.EventArgs e) {
-            this.contactMessageAlert = new AlertPopup();
-            this.contactMessageAlert.Visible = false;
-            this.contactMessageAlert.InitControl(myDataMan, myController);
-            this.contactMessageAlert.Closed += new System.EventHandler(contactMessageAlert_Closed);
+            // A closed alert is disposed, so the next request gets a new one.
+            NewContactMessageAlert();
             // if we've got more pending requests to display, do so now
             if(this.contactsWithMessages.Count > 0) {
 				MSContact c = (MSContact)this.contactsWithMessages[0];
