@@ -211,11 +211,6 @@ namespace SelroTra
 		        catch (ThreadInterruptedException tie)
 		        {
 		            MSLogger.info("Recieved ThreadInterruptedException [" + tie.Message + "]... exiting");
-		            if (FinishedUpdating != null)
-		            {
-		                FinishedUpdating();
-		            }
-		            return; // Die gracefully...
 		        }
 		        catch (Exception e)
 		        {
