@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Text;
 using System.Configuration;
 using System.IO;
+using System.Security.Cryptography;
 using System.Xml;
 
 
@@ -176,7 +177,15 @@ namespace SelteMex
                 doc.Load(settingsFile);
                 XmlElement config = doc.DocumentElement;
                 userName = config["username"].InnerText;
-                password = Encoding.ASCII.GetString(Convert.FromBase64String(config["password"].InnerText));
+                try
+                {
+                    password = Encoding.ASCII.GetString(ProtectedData.Unprotect(Convert.FromBase64String(config["password"].InnerText), null, DataProtectionScope.CurrentUser));
+                }
+                catch (CryptographicException)
+                {
+                    // a password saved only base64-encoded is read as it is
+                    password = Encoding.ASCII.GetString(Convert.FromBase64String(config["password"].InnerText));
+                }
                 iTunesInstalled = Convert.ToBoolean(config[LIBKEYITUNES].InnerText);
                 wMPInstalled = Convert.ToBoolean(config[LIBKEYWMP].InnerText);
                 preferredPlayer = (PlayerType) Enum.Parse(typeof(PlayerType), config["player"].InnerText);
@@ -300,7 +309,7 @@ namespace SelteMex
 
             xmlwriter.WriteStartElement("config");
             xmlwriter.WriteElementString("username", this.userName);
-            xmlwriter.WriteElementString("password", Convert.ToBase64String(Encoding.ASCII.GetBytes(this.password)));
+            xmlwriter.WriteElementString("password", Convert.ToBase64String(ProtectedData.Protect(Encoding.ASCII.GetBytes(this.password), null, DataProtectionScope.CurrentUser)));
             xmlwriter.WriteElementString(LIBKEYITUNES, iTunesInstalled.ToString());
             xmlwriter.WriteElementString(LIBKEYWMP, wMPInstalled.ToString());
             xmlwriter.WriteElementString("player", preferredPlayer.ToString());

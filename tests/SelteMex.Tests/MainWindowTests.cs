@@ -195,6 +195,9 @@ namespace SelteMex.Tests
 					w.Form.Location = new Point(100, 120);
 				}
 				Assert.True(w.Form.IsDisposed);
+				// The saved password is protected, not only encoded.
+				Assert.DoesNotContain(Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes("alice1")), System.IO.File.ReadAllText(
+					Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\SelteMex\\SelteMex.config"));
 
 				using (w = NowPlayingTests.Started(new SelteMexSettings()))
 				{
