@@ -7,7 +7,7 @@ namespace WelriRia
     /// Encapsulates the selteMex Tag Type, used by the selteMex states
     /// Tags are ordered 
     /// </summary>
-    public class MSTag : MSLibraryItem
+    public class MSTag : MSDataItem
     {
         // Database information 
         private static string tableName = "msl_tag";
@@ -41,7 +41,7 @@ namespace WelriRia
         /// Constructor
         /// </summary>
         public MSTag(long msId, string name, string contentUri, bool valid, string custom1, string custom2, string custom3)
-            :base(valid, tableName, primaryKeyName, custom1, custom2, custom3)
+            :base(msId, name, contentUri, valid, false, tableName, primaryKeyName, custom1, custom2, custom3)
         {
 
         }
