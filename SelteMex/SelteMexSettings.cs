@@ -177,14 +177,15 @@ namespace SelteMex
                 doc.Load(settingsFile);
                 XmlElement config = doc.DocumentElement;
                 userName = config["username"].InnerText;
+                byte[] savedPassword = Convert.FromBase64String(config["password"].InnerText);
                 try
                 {
-                    password = Encoding.ASCII.GetString(ProtectedData.Unprotect(Convert.FromBase64String(config["password"].InnerText), null, DataProtectionScope.CurrentUser));
+                    password = Encoding.ASCII.GetString(ProtectedData.Unprotect(savedPassword, null, DataProtectionScope.CurrentUser));
                 }
                 catch (CryptographicException)
                 {
                     // a password saved only base64-encoded is read as it is
-                    password = Encoding.ASCII.GetString(Convert.FromBase64String(config["password"].InnerText));
+                    password = Encoding.ASCII.GetString(savedPassword);
                 }
                 iTunesInstalled = Convert.ToBoolean(config[LIBKEYITUNES].InnerText);
                 wMPInstalled = Convert.ToBoolean(config[LIBKEYWMP].InnerText);
